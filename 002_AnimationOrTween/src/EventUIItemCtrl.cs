@@ -1,0 +1,168 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class EventUIItemCtrl : MonoBehaviour
+{
+    public GameObject body;
+    public Text 说明区域;
+    public Image Icon;
+    public LayoutElement le;
+    public Animator animat;
+    float sc = 350;
+    public float preferredWidth;
+    Vector3 dispos;
+    Vector3 stspos;
+    float he;
+    bool hover = true;
+    private Transform 消失后去处;
+    dCard 相关卡牌;
+    List<Vect> 影响位置;
+    Vect 触发位置;
+    int playerindex;
+    BattleState.异能提示类型 类型;
+    public GameObject 烧卡提示;
+    public GameObject 弃牌提示;
+
+    public GameObject 死亡提示;
+
+    public float piv;
+    private BattleUI_Sys sys;
+    private bool 已初始化 = false;
+
+    void Start()
+    {
+    }
+
+    /// <summary>
+    /// Once initialised, hovering widens the tip by 50 per frame up to preferredWidth; otherwise it
+    /// shrinks to 102.
+    /// </summary>
+    void Update()
+    {
+        if (相关卡牌 == null || !已初始化)
+        {
+            return;
+        }
+        if (sc <= 102 && !hover)
+        {
+            return;
+        }
+        if (sc >= preferredWidth && hover)
+        {
+            return;
+        }
+        sc = Mathf.Clamp(sc + (hover ? 50 : -50), 102, preferredWidth);
+        (body.transform as RectTransform).SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, sc);
+    }
+
+    /// <summary>
+    /// ca is read without a null check, so callers must pass a card. Once initialised, a null card
+    /// also makes Update and Onhover do nothing.
+    /// </summary>
+    internal void 初始化(string 说明文本, float 持续时间, bool 左方, Sprite Icon, Transform overpos, BattleUI_Sys s, dCard ca = null, Vect mypos = null, List<Vect> pos = null, BattleState.异能提示类型 type = BattleState.异能提示类型.死亡区)
+    {
+        类型 = type;
+        说明区域.text = 说明文本;
+        this.Icon.sprite = Icon;
+        this.Icon.SetNativeSize();
+        this.Icon.transform.localScale = Vector3.one * (1 + ca.ICON缩放比例);
+        this.Icon.transform.localPosition = new Vector3(ca.ICON偏移X, ca.ICON偏移Y, 0);
+        he = le.preferredHeight;
+        stspos = body.transform.localPosition;
+        消失后去处 = overpos;
+        StartCoroutine(动画(持续时间));
+        影响位置 = pos ?? new List<Vect>();
+        相关卡牌 = ca;
+        sys = s;
+        触发位置 = mypos;
+        // 左方 picks the local player's index; otherwise the enemy's is used.
+        playerindex = 左方 ? sys.本地玩家数据.Index : sys.敌对玩家数据.Index;
+        // Width is the text width plus 130, capped at 440.
+        preferredWidth = Mathf.Min(440, 说明区域.preferredWidth + 130);
+        (body.transform as RectTransform).SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, preferredWidth);
+        switch (type)
+        {
+            case BattleState.异能提示类型.死亡区:
+                死亡提示.SetActive(true);
+                break;
+            case BattleState.异能提示类型.烧卡区:
+                SoundSys.播放音效组("烧卡");
+                烧卡提示.SetActive(true);
+                break;
+            case BattleState.异能提示类型.弃牌区:
+                弃牌提示.SetActive(true);
+                break;
+            default:
+                SoundSys.播放音效组("异能提示");
+                break;
+        }
+
+    }
+
+    /// <summary>
+    /// Cell highlighting happens only during the minion-attack and prison phases. In any other
+    /// phase, and on hover exit, the tip and highlights are cleared.
+    /// </summary>
+    public void Onhover(bool isON)
+    {
+        if (相关卡牌 == null || !已初始化)
+        {
+            return;
+        }
+        hover = isON;
+        if (isON)
+        {
+            if (sys.State.当前阶段 == 游戏阶段.第一阶段_随从出击阶段 || sys.State.当前阶段 == 游戏阶段.监狱效果)
+            {
+                sys.ShowCardTip(相关卡牌);
+                if (触发位置 != null && 相关卡牌.类型 == 卡牌类型.被动异能)
+                {
+                    sys.CellsGird[触发位置.X, 触发位置.Y].异能时闪动(99, BattleCell.格子区域状态.可使用);
+                }
+
+                foreach (var item in 影响位置)
+                {
+                    sys.CellsGird[item.X, item.Y].异能时闪动(99, 类型 != BattleState.异能提示类型.消耗区 ? BattleCell.格子区域状态.可攻击 : BattleCell.格子区域状态.敌方区域闪动);
+                }
+                return;
+            }
+
+        }
+        sys.CloseCardTip();
+        sys.清除威胁范围显示();
+    }
+
+    /// <summary>
+    /// 执行浮现动画
+    /// </summary>
+    private IEnumerator 动画(float 持续时间)
+    {
+        float dt = 0.1f;
+        yield return new WaitForSeconds(1.5f);
+        (body.transform as RectTransform).pivot = new Vector2(piv, 0.5f);
+        // body is detached first so it stays put while this item is moved under the layout group.
+        body.transform.SetParent(transform.parent.parent);
+        transform.SetParent(消失后去处);
+        GetComponent<LayoutElement>().enabled = true;
+        yield return 0;
+        yield return 0;
+        yield return 0;
+
+        body.transform.SetParent(transform);
+        dispos = body.transform.localPosition;
+        dt = 0.25f;
+        while (dt > 0f)
+        {
+            dt -= Time.deltaTime;
+            body.transform.localPosition = Vector3.Lerp(stspos, dispos, dt * 4);
+            yield return 0;
+        }
+        已初始化 = true;
+        hover = false;
+        body.transform.localPosition = stspos;
+    }
+}

@@ -1,0 +1,57 @@
+using JsonFx.Json;
+using UnityEngine;
+
+
+/// <summary>
+/// JsonFx writes these public fields under their own names, so renaming one changes the submitted
+/// keys.
+/// </summary>
+public class UcSubmitGameData
+{
+    public string roleId;
+    public string roleName;
+    public string roleCTime;
+    public string roleLevel;
+    public string roleLevelMTime;
+    public string zoneId;
+    public string zoneName;
+}
+
+public class UcSystem : MonoBehaviour
+{
+    private static UcSystem _Instance = null;
+
+    public static UcSystem Instance { get { return _Instance; } }
+
+	void Start ()
+    {
+        // Instance stays null until Start. SubmitData is static and does not need it.
+        _Instance = this;
+	}
+	
+	void Update ()
+    {
+	
+	}
+
+
+    public static void SubmitData()
+    {
+        UcSubmitGameData data = new UcSubmitGameData()
+        {
+            roleId = Player.playerID.ToString(),
+            roleName = Player.玩家数据.名称,
+            roleLevel = Player.获取玩家段位().ToString(),
+            roleCTime = (Player.玩家数据.角色创建时间.Ticks / 100000000).ToString(),
+            roleLevelMTime = (Player.玩家数据.角色等级变化时间.Ticks / 100000000).ToString(),
+            zoneId = "1",
+            zoneName = "UC服"
+        };
+
+
+        var extendData = JsonFx.Json.JsonWriter.Serialize(data);
+        print("submit extend data: " + extendData);
+
+        UCGameSdk.submitExtendData("loginGameRole", extendData);
+    }
+}

@@ -1,0 +1,42 @@
+using UnityEngine;
+
+public class spcolor : MonoBehaviour
+{
+    public float delay;
+    public float time;
+    public Color stcolor;
+    public Color edcolor;
+    SpriteRenderer sp;
+    private float tottime;
+
+    /// <summary>
+    /// Removes itself when there is no SpriteRenderer or time is not positive, which also avoids
+    /// dividing by zero.
+    /// </summary>
+    void Start()
+    {
+        sp = GetComponent<SpriteRenderer>();
+        tottime = time;
+        if (sp == null || tottime <= 0)
+        {
+            Destroy(this);
+            return;
+        }
+    }
+
+    void Update()
+    {
+        if (delay > 0)
+        {
+            delay -= Time.deltaTime;
+            return;
+        }
+        // After delay, fades from stcolor to edcolor over the time seconds.
+        sp.color = Color.Lerp(edcolor, stcolor, time / tottime);
+        time -= Time.deltaTime;
+        if (time <= 0)
+        {
+            sp.color = edcolor;
+        }
+    }
+}

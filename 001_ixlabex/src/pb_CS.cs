@@ -676,8 +676,8 @@ namespace ixlabex
 								// stream is overwritten by the next call. Callers must finish
 								// reading it before calling again.
 								this.recms.Position = 0L;
-								this.recms.Capacity = msg.data.Length;
 								this.recms.SetLength((long)msg.data.Length);
+								this.recms.Capacity = msg.data.Length;
 								this.recms.Write(msg.data, 0, msg.data.Length);
 								this.recms.Position = 0L;
 							}

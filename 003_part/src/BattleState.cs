@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using ixlabex;
+using MathNet.Numerics.Random;
 
 /// <summary>
 /// 战斗过程只说明数据变化，不牵扯任何动画问题

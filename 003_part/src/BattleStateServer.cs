@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ixlabex;
+using MathNet.Numerics.Random;
 
 public class BattleStateServer : BattleState
 {
@@ -59,7 +60,7 @@ public class BattleStateServer : BattleState
         游戏获胜方 = 获胜方;
         for (int i = 0; i < 2; i++)
         {
-            this.玩家状态[i].SendMsg(获胜方 == i ? MsgType.游戏结束 : MsgType.投降, res);
+            this.玩家状态[i].SendMsg(获胜方 == i ? MsgType.S2C_游戏获胜 : MsgType.S2C_游戏失败, res);
         }
     }
 
@@ -78,12 +79,12 @@ public class BattleStateServer : BattleState
         }
         MsgType 类型 = 0;
         bool isHaveMSg = false;
-        var ms = 玩家.连接.RecvBattleMsg(ref 类型, ref isHaveMSg);
+        var ms = 玩家.连接.RecvBattleMsg(out 类型, out isHaveMSg);
         while (isHaveMSg)
         {
             switch (类型)
             {
-                case MsgType.卡牌使用方案:
+                case MsgType.C2S_使用卡牌:
                     if (this.当前阶段 == 游戏阶段.部署阶段 && !玩家.结束部署 && ms != null)
                     {
                         try
@@ -99,7 +100,7 @@ public class BattleStateServer : BattleState
                         超时玩家重操作处理(玩家);
                     }
                     break;
-                case MsgType.卡牌烧除:
+                case MsgType.C2S_申请烧卡:
                     //把指定牌烧掉 第二步服务器通知改客户端
                     if (this.当前阶段 == 游戏阶段.部署阶段 && !玩家.结束部署 && ms != null)
                     {
@@ -116,7 +117,7 @@ public class BattleStateServer : BattleState
                         超时玩家重操作处理(玩家);
                     }
                     break;
-                case MsgType.使用牌结束:
+                case MsgType.C2S_结束部署:
                     if (this.当前阶段 == 游戏阶段.部署阶段)
                     {
                         if (战斗录像 != null)
@@ -130,16 +131,16 @@ public class BattleStateServer : BattleState
                             });
                         }
                         玩家.结束部署 = true;
-                        玩家.SendMsg(MsgType.使用牌结束, 1);
+                        玩家.SendMsg(MsgType.C2S_结束部署, 1);
                     }
                     break;
-                case MsgType.进入了战斗:
+                case MsgType.C2S_进入房间:
                     Log(玩家.名称, "进入房间");
                     玩家.已进入 = true;//玩家进入了房间准备好进入战斗了
                     break;
-                case MsgType.DefaultMsg://此事件里 人已经断开连接。
+                case MsgType.none://此事件里 人已经断开连接。
                     return;//服务器对 连接的客户端不再处理
-                case MsgType.投降:
+                case MsgType.S2C_游戏失败:
                     if (战斗录像 != null)
                     {
                         战斗录像.操作记录表.Add(new 操作记录()
@@ -156,7 +157,7 @@ public class BattleStateServer : BattleState
                 default:
                     break;
             }
-            ms = 玩家.连接.RecvBattleMsg(ref 类型, ref isHaveMSg);
+            ms = 玩家.连接.RecvBattleMsg(out 类型, out isHaveMSg);
         }
     }
 
@@ -171,7 +172,7 @@ public class BattleStateServer : BattleState
         部署剩余时间 += 玩家.超时惩罚时间;//给玩家补时间
 
         玩家.超时惩罚时间 = 0; //惩罚时间清0
-        玩家.SendMsg(MsgType.对局剩余时间, (int)部署剩余时间);//通知玩家实际时间
+        玩家.SendMsg(MsgType.S2C_部署阶段15秒倒计时开始, (int)部署剩余时间);//通知玩家实际时间
         已通知玩家15秒倒计时 = 部署剩余时间 <= 15;
     }
     private void 公布双方部署()
@@ -189,15 +190,15 @@ public class BattleStateServer : BattleState
             玩家2卡使用 = this.玩家状态[1].本轮部署方案,
             玩家2烧卡 = this.玩家状态[1].本轮烧卡 == null ? null : new Vect(this.玩家状态[1].本轮烧卡.GUID, this.玩家状态[1].本轮烧卡.ID),
         };
-        this.玩家状态[0].SendMsg(MsgType.公布双方部署, m);
-        this.玩家状态[1].SendMsg(MsgType.公布双方部署, m);
+        this.玩家状态[0].SendMsg(MsgType.S2C_部署阶段结束, m);
+        this.玩家状态[1].SendMsg(MsgType.S2C_部署阶段结束, m);
     }
 
     private void 通知玩家15秒倒计时开始()
     {
         已通知玩家15秒倒计时 = true;
-        this.玩家状态[0].SendMsg(MsgType.对局剩余时间, 15);
-        this.玩家状态[1].SendMsg(MsgType.对局剩余时间, 15);
+        this.玩家状态[0].SendMsg(MsgType.S2C_部署阶段15秒倒计时开始, 15);
+        this.玩家状态[1].SendMsg(MsgType.S2C_部署阶段15秒倒计时开始, 15);
     }
 
     private void 执行烧卡(int CardGuid, int 使用时回合数, playBattleData 烧卡玩家)
@@ -216,7 +217,7 @@ public class BattleStateServer : BattleState
         烧卡玩家.剩余法力 += 1;
         烧卡玩家.CardInHand.Remove(CardGuid);
         Log(烧卡玩家.名称, "烧卡", 之前该手牌部署.模板.Name, "，剩余法力=", 烧卡玩家.剩余法力, ",剩余手牌=", 烧卡玩家.手牌数);
-        烧卡玩家.SendMsg(MsgType.烧卡结果, CardGuid); //通知客户端烧卡成功
+        烧卡玩家.SendMsg(MsgType.S2C_确认烧卡, CardGuid); //通知客户端烧卡成功
         烧卡玩家.本轮烧卡 = 之前该手牌部署;
         if (战斗录像 != null)
         {
@@ -328,7 +329,7 @@ public class BattleStateServer : BattleState
         使用玩家.剩余法力 -= 使用玩家.CardInHand[scheme.卡牌guID].实际费用;
         var j = new 卡牌使用方案(cardmod.ID, scheme.卡牌guID, 回合数, scheme.位置X, scheme.位置Y, cardmod.类型 == 卡牌类型.单位);
         使用玩家.本轮部署方案.Add(j);
-        使用玩家.SendMsg(MsgType.擅自方案, j);
+        使用玩家.SendMsg(MsgType.S2C_确认使用卡牌, j);
         if (战斗录像 != null)
         {
             战斗录像.操作记录表.Add(new 操作记录()
@@ -361,7 +362,7 @@ public class BattleStateServer : BattleState
         dCard cardmodOfScheme = DBtools.GetCardMod(之前该手牌部署.卡牌ID);
         Log(使用玩家.名称, "取消部署卡牌:", cardmodOfScheme.Name, "x", 之前该手牌部署.位置X, "y", 之前该手牌部署.位置Y);
         使用玩家.剩余法力 += 使用玩家.CardInHand[之前该手牌部署.卡牌guID].实际费用;
-        使用玩家.SendMsg(MsgType.取消使用方案, 之前该手牌部署);
+        使用玩家.SendMsg(MsgType.S2C_确认取消部署, 之前该手牌部署);
         使用玩家.本轮部署方案.Remove(之前该手牌部署);
         if (战斗录像 != null)
         {
@@ -444,8 +445,8 @@ public class BattleStateServer : BattleState
                 p1种族2 = this.玩家状态[1].套牌种族2,
                 //战斗中的一些信息 所以不传
             };
-            this.玩家状态[0].SendMsg(MsgType.BattleInit, new ProtoMsg<int, ixlabex.玩家状态>(0, 房间双方玩家信息));//通知玩家游戏开始
-            this.玩家状态[1].SendMsg(MsgType.BattleInit, new ProtoMsg<int, ixlabex.玩家状态>(1, 房间双方玩家信息));//通知玩家游戏开始
+            this.玩家状态[0].SendMsg(MsgType.S2C_双方都已进入房间_战斗开始, new ProtoMsg<int, 玩家状态>(0, 房间双方玩家信息));//通知玩家游戏开始
+            this.玩家状态[1].SendMsg(MsgType.S2C_双方都已进入房间_战斗开始, new ProtoMsg<int, 玩家状态>(1, 房间双方玩家信息));//通知玩家游戏开始
             
             var bv = new 战场状态()
             {
@@ -461,8 +462,8 @@ public class BattleStateServer : BattleState
                 阶段 = 游戏阶段.战斗开始阶段,
                 Seed = seed
             };
-            this.玩家状态[0].SendMsg(MsgType.战断演算,bv);
-            this.玩家状态[1].SendMsg(MsgType.战断演算, bv);
+            this.玩家状态[0].SendMsg(MsgType.S2C_初始部署通知,bv);
+            this.玩家状态[1].SendMsg(MsgType.S2C_初始部署通知, bv);
             战斗录像.玩家信息 = 房间双方玩家信息;
             战斗录像.每回合初始状态.Add(bv);
             当前阶段 = 游戏阶段.战斗开始阶段;
@@ -582,7 +583,7 @@ public class BattleStateServer : BattleState
             //当一方部署完毕 另一方超时时 给超时方补时间
             if (this.玩家状态[0].上局超时 && this.玩家状态[1].结束部署 && 部署剩余时间 > 5)
             {
-                this.玩家状态[0].SendMsg(MsgType.对局剩余时间, 5);
+                this.玩家状态[0].SendMsg(MsgType.S2C_部署阶段15秒倒计时开始, 5);
 
                 this.玩家状态[0].超时惩罚时间 = 部署剩余时间 - 5; // 指定惩罚时间 好还时间
                 部署剩余时间 = 5;
@@ -590,7 +591,7 @@ public class BattleStateServer : BattleState
             }
             if (this.玩家状态[1].上局超时 && this.玩家状态[0].结束部署 && 部署剩余时间 > 5)
             {
-                this.玩家状态[1].SendMsg(MsgType.对局剩余时间, 5);
+                this.玩家状态[1].SendMsg(MsgType.S2C_部署阶段15秒倒计时开始, 5);
 
                 this.玩家状态[1].超时惩罚时间 = 部署剩余时间 - 5;
                 部署剩余时间 = 5;
@@ -613,7 +614,7 @@ public class BattleStateServer : BattleState
         pd.重连中 = false;
         房间双方玩家信息.p1随机抽牌 = this.玩家状态[1].固定抓牌顺序;
         房间双方玩家信息.p0随机抽牌 = this.玩家状态[0].固定抓牌顺序;
-        pd.SendMsg(MsgType.BattleInit, new ProtoMsg<int, ixlabex.玩家状态>(pd.Index, 房间双方玩家信息));
+        pd.SendMsg(MsgType.S2C_双方都已进入房间_战斗开始, new ProtoMsg<int, 玩家状态>(pd.Index, 房间双方玩家信息));
 
         var 部署状态 = new System.Collections.Generic.List<战场单位原数据>();
         foreach (var item in 当前部署)
@@ -679,7 +680,7 @@ public class BattleStateServer : BattleState
         }
         当前状态.p1Hand.Sort((x, y) => x.GUID - y.GUID );
 
-        pd.SendMsg(MsgType.战断演算, 当前状态);
+        pd.SendMsg(MsgType.S2C_初始部署通知, 当前状态);
 
         Log(pd.名称, "通知重连信息");
     }

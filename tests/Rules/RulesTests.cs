@@ -1,0 +1,88 @@
+using System.Collections.Generic;
+using System.Linq;
+using ixlabex;
+using Xunit;
+
+/// <summary>R1, R2: the rules a battle rests on.</summary>
+public class RulesTests
+{
+    static int[] Deck(params int[] ids) { return Enumerable.Range(0, 30).Select(i => ids[i % ids.Length]).ToArray(); }
+    const int 买不起 = 99;
+
+    static bool RoundStarted(BattleStateServer room, int round) { return room.回合数 == round && room.当前阶段 == 游戏阶段.部署阶段; }
+
+    [Fact]
+    public void A_spell_hits_only_a_legal_target_and_a_unit_ability_fires_on_entry()
+    {
+        RulesKit.Use(RulesKit.Unit(10, 买不起, 0, 5), RulesKit.Spell(30, 1, "火球", 区域类型.敌区域, 格子要求.有单位),
+            RulesKit.Effect("火球", 单位异能触发时机.法术_登场阶段, 效应类型.伤害, 效应范围.所在格, 影响阵营.敌方, 3),
+            RulesKit.Unit(40, 1, 1, 9, new 绑定触发效果 { 效应_自身l = "登场加攻" }),
+            RulesKit.Effect("登场加攻", 单位异能触发时机.单位_登场阶段, 效应类型.加攻击, 效应范围.所在格, 影响阵营.我方, 2));
+        var room = RulesKit.Room(Deck(10), Deck(30, 30, 30, 40), out var link, new List<战场初始单位> { new 战场初始单位 { ID = 10, X = 1, Y = 1 } });
+        RulesKit.Run(room, link, (r, me, l) =>
+        {
+            var spells = me.CardInHand.Where(h => h.Value.ID == 30).Select(h => h.Key).ToList();
+            var unit = me.CardInHand.First(h => h.Value.ID == 40).Key;
+            l.Push(MsgType.C2S_使用卡牌, new 卡牌使用方案(30, spells[0], r.回合数, 4, 1, false)); // own half: refused
+            l.Push(MsgType.C2S_使用卡牌, new 卡牌使用方案(30, spells[1], r.回合数, 0, 0, false)); // no unit there: refused
+            l.Push(MsgType.C2S_使用卡牌, new 卡牌使用方案(30, spells[2], r.回合数, 1, 1, false));
+            l.Push(MsgType.C2S_使用卡牌, new 卡牌使用方案(40, unit, r.回合数, 3, 0, true));
+            l.Push(MsgType.C2S_结束部署, 1);
+        }, r => RoundStarted(r, 2));
+
+        Assert.Equal(2, room.当前部署[1, 1].数据.生命);
+        Assert.Equal(3, room.当前部署[3, 0].数据.攻击);
+        Assert.Equal(2, room.战斗录像.操作记录表.Count(o => o.类型 == 玩家操作记录类型.使用卡牌));
+    }
+
+    [Fact]
+    public void A_cost_modifier_lowers_a_held_card_each_round()
+    {
+        var card = RulesKit.Unit(50, 5, 1, 1);
+        card.费用修正 = 费用修正类型.每回合减1费;
+        RulesKit.Use(card, RulesKit.Unit(10, 买不起, 0, 5));
+        var room = RulesKit.Room(Deck(10), Deck(50), out var link);
+        RulesKit.Run(room, link, (r, me, l) => l.Push(MsgType.C2S_结束部署, 1), r => RoundStarted(r, 2));
+
+        var costs = room.玩家状态[1].CardInHand.OrderBy(h => h.Key).Select(h => h.Value.实际费用).ToArray();
+        Assert.Equal(new[] { 4, 4, 4, 4, 5 }, costs);
+    }
+
+    [Fact]
+    public void The_game_ends_by_life_by_the_round_limit_and_by_surrender()
+    {
+        RulesKit.Use(RulesKit.Unit(10, 买不起, 0, 5), RulesKit.Unit(60, 1, 9, 9), RulesKit.Unit(61, 1, 1, 99));
+
+        var byLife = RulesKit.Room(Deck(10), Deck(60), out var link);
+        RulesKit.Run(byLife, link, RulesKit.DeployUnits);
+        Assert.Equal(1, byLife.游戏获胜方);
+        Assert.True(byLife.玩家状态[0].生命 <= 0);
+        Assert.Contains("玩家生命为0", byLife.BattleLogs.Last(l => l.Contains("获胜")));
+
+        var byRounds = RulesKit.Room(Deck(10), Deck(61), out link);
+        RulesKit.Run(byRounds, link, (r, me, l) =>
+        {
+            if (r.回合数 == 1) l.Push(MsgType.C2S_使用卡牌, new 卡牌使用方案(61, me.CardInHand.Keys.First(), 1, 3, 1, true));
+            l.Push(MsgType.C2S_结束部署, 1);
+        });
+        Assert.Equal(1, byRounds.游戏获胜方);
+        Assert.Equal(byRounds.最大回合数, byRounds.回合数);
+        Assert.Equal(25 - 11, byRounds.玩家状态[0].生命);
+        Assert.Contains("回合数上限", byRounds.BattleLogs.Last(l => l.Contains("获胜")));
+
+        var bySurrender = RulesKit.Room(Deck(60), Deck(60), out link);
+        RulesKit.Run(bySurrender, link, (r, me, l) => l.Push(MsgType.S2C_游戏失败, 1));
+        Assert.Equal(0, bySurrender.游戏获胜方);
+        Assert.Equal(1, bySurrender.回合数);
+        Assert.Contains(bySurrender.战斗录像.操作记录表, o => o.类型 == 玩家操作记录类型.投降 && o.操作玩家 == 1);
+    }
+
+    [Fact]
+    public void Rating_change_follows_the_elo_rule_with_a_larger_factor_for_new_players()
+    {
+        Assert.Equal(16, DBtools.比赛结果后计算分数(500, 500, true, 10));
+        Assert.Equal(-16, DBtools.比赛结果后计算分数(500, 500, false, 10));
+        Assert.Equal(25, DBtools.比赛结果后计算分数(500, 500, true, 0));
+        Assert.True(DBtools.比赛结果后计算分数(500, 900, true, 10) > DBtools.比赛结果后计算分数(900, 500, true, 10));
+    }
+}

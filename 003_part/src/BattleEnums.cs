@@ -1,5 +1,6 @@
 /// <summary>
-/// Phase of a battle room, run by BattleState.经过时间 and sent in 战场状态.阶段.
+/// Phase of a battle room, run by BattleState.经过时间 and sent in 战场状态.阶段. The client's
+/// screen adds its own phases after 房间关闭阶段; 经过时间 leaves them alone.
 /// </summary>
 public enum 游戏阶段
 {
@@ -13,6 +14,11 @@ public enum 游戏阶段
     对垒结束阶段,
     战斗结束阶段,
     房间关闭阶段,
+    流程控制中,
+    主菜单,
+    战斗阶段,
+    目标选择,
+    监狱效果,
 }
 
 /// <summary>
@@ -35,11 +41,13 @@ public enum 单位异能触发时机
 }
 
 /// <summary>
-/// Attack animation of an effect. The names are the Animator trigger names.
+/// Attack animation of an effect. The names are the Animator trigger names; 无 plays none.
 /// </summary>
 public enum 攻击动作枚举
 {
+    无,
     普攻,
+    HighA,
 }
 
 /// <summary>
@@ -447,4 +455,9 @@ public enum 格子要求
 /// </summary>
 public enum 影响范围
 {
+    全局,
+    十字范围,
+    横排,
+    竖列,
+    单体,
 }

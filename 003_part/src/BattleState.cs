@@ -269,7 +269,7 @@ public abstract class BattleState
             // 0 : 3) picks that half.
             for (int x = 0; x < 3; x++)
             {
-                if (X != x)
+                if ((X < 3 ? 0 : 3) + x != X)
                 {
                     触发效应容器容器表[(X < 3 ? 0 : 3) + x, Y].注册(效果.效应_横排友军, In, UT);
                 }
@@ -2604,14 +2604,16 @@ public abstract class BattleState
         瞬间消失,
         回手,
         无,
-        幻像消失
+        幻像消失,
+        抽取
     }
 
     public enum 失去卡牌表现枚举
     {
         正常,
         被弃掉,
-        瞬间
+        瞬间,
+        放逐
     }
 
     public enum 异能提示类型
@@ -2620,7 +2622,10 @@ public abstract class BattleState
         有益,
         单位死亡,
         烧卡,
-        弃牌
+        弃牌,
+        默认,
+        失去卡牌,
+        消耗区
     }
 
     public enum 获得卡牌表现枚举
@@ -2629,7 +2634,17 @@ public abstract class BattleState
         从牌库获得,
         从场上获得,
         从牌库并展示,
-        复制对手手牌
+        复制对手手牌,
+        添加
+    }
+
+    /// <summary>
+    /// 战斗类型 of a battle's reward: 1 a challenged level, 3 a ranked match.
+    /// </summary>
+    public enum BattleType
+    {
+        新手剧情 = 1,
+        PVP积分 = 3
     }
 
     /// <summary>

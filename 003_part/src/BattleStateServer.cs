@@ -54,7 +54,7 @@ public class BattleStateServer : BattleState
         {
             return;
         }
-        Log(获胜方 >= 0 ? (object)this.玩家状态[获胜方] : "无人", "获胜,原因：", res);
+        Log(获胜方 >= 0 ? this.玩家状态[获胜方].名称 : "无人", "获胜,原因：", res);
         阶段经过时间 = 0;
         当前阶段 = 游戏阶段.战斗结束阶段;
         游戏获胜方 = 获胜方;
@@ -203,7 +203,7 @@ public class BattleStateServer : BattleState
 
     private void 执行烧卡(int CardGuid, int 使用时回合数, playBattleData 烧卡玩家)
     {
-        if (使用时回合数 != 回合数)
+        if (使用时回合数 != 回合数 || 烧卡玩家.本轮烧卡 != null)
         {
             return;
         }

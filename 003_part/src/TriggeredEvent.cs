@@ -2155,7 +2155,7 @@ using System.Linq;
                     for (int p = 0; p < 3; ++p) { for (int s = 0; s < 3; ++s) { if (st.当前部署[p + (1 - OwenPlayer.Index) * 3, s] != null) { ++num2; } } }
                     num = Math.Min(num2, num);
                     break;
-                case 范围使用方式.根据我方生物数:
+                case 范围使用方式.根据触发者攻击力:
                     if (this.主体单位 == null) { num2 = 0; }
                     else
                     {
@@ -2163,7 +2163,7 @@ using System.Linq;
                     }                    
                     num = Math.Min(num2, num);
                     break; 
-                case 范围使用方式.根据触发者攻击力:
+                case 范围使用方式.根据我方生物数:
                     for (int p = 0; p < 3; ++p) { for (int s = 0; s < 3; ++s) { if (st.当前部署[p + OwenPlayer.Index * 3, s] != null) { ++num2; } } }
                     num = Math.Min(num2, num);
                     break;

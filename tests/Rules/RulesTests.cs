@@ -57,7 +57,7 @@ public class RulesTests
         RulesKit.Run(byLife, link, RulesKit.DeployUnits);
         Assert.Equal(1, byLife.游戏获胜方);
         Assert.True(byLife.玩家状态[0].生命 <= 0);
-        Assert.Contains("玩家生命为0", byLife.BattleLogs.Last(l => l.Contains("获胜")));
+        Assert.Equal("Bot获胜,原因：玩家生命为0", byLife.BattleLogs.Last(l => l.Contains("获胜")));
 
         var byRounds = RulesKit.Room(Deck(10), Deck(61), out link);
         RulesKit.Run(byRounds, link, (r, me, l) =>
@@ -75,6 +75,56 @@ public class RulesTests
         Assert.Equal(0, bySurrender.游戏获胜方);
         Assert.Equal(1, bySurrender.回合数);
         Assert.Contains(bySurrender.战斗录像.操作记录表, o => o.类型 == 玩家操作记录类型.投降 && o.操作玩家 == 1);
+    }
+
+    [Fact]
+    public void A_row_ability_reaches_the_other_cells_of_its_row_on_either_half()
+    {
+        RulesKit.Use(RulesKit.Unit(80, 1, 0, 5, new 绑定触发效果 { 效应_横排友军 = "横排" }),
+            RulesKit.Effect("横排", 单位异能触发时机.单位_回合结束, 效应类型.加攻击, 效应范围.所在格, 影响阵营.我方, 1));
+        var room = RulesKit.Room(Deck(80), Deck(80), out _);
+        foreach (int X in new[] { 1, 4 })
+        {
+            room.生成战场单位(80, X, 2, 0);
+            for (int x = X / 3 * 3; x < X / 3 * 3 + 3; x++)
+                Assert.Equal(x == X ? 0 : 1, room.触发效应容器容器表[x, 2].Dic[单位异能触发时机.单位_回合结束].Count);
+        }
+    }
+
+    [Fact]
+    public void An_effect_taking_as_many_targets_as_own_units_counts_units_not_attack()
+    {
+        RulesKit.Use(RulesKit.Unit(10, 买不起, 0, 5), RulesKit.Unit(71, 买不起, 0, 5),
+            RulesKit.Unit(70, 1, 0, 5, new 绑定触发效果 { 效应_自身l = "数伤" }),
+            RulesKit.Effect("数伤", 单位异能触发时机.单位_登场阶段, 效应类型.伤害, 效应范围.全场, 影响阵营.敌方, 1, 范围使用方式.根据我方生物数));
+        var units = new List<战场初始单位> { new 战场初始单位 { ID = 71, X = 5, Y = 0 } };
+        for (int y = 0; y < 3; y++) units.Add(new 战场初始单位 { ID = 10, X = 0, Y = y });
+        units.Add(new 战场初始单位 { ID = 10, X = 1, Y = 0 });
+        var room = RulesKit.Room(Deck(10), Deck(70), out var link, units);
+        RulesKit.Run(room, link, (r, me, l) =>
+        {
+            l.Push(MsgType.C2S_使用卡牌, new 卡牌使用方案(70, me.CardInHand.Keys.First(), r.回合数, 3, 1, true));
+            l.Push(MsgType.C2S_结束部署, 1);
+        }, r => RoundStarted(r, 2));
+
+        var enemies = new List<战场单位>();
+        foreach (var u in room.当前部署) if (u != null && u.X < 3) enemies.Add(u);
+        Assert.Equal(2, enemies.Count(u => u.数据.生命 == 4));
+    }
+
+    [Fact]
+    public void A_player_burns_one_card_a_round()
+    {
+        RulesKit.Use(RulesKit.Unit(10, 买不起, 0, 5), RulesKit.Unit(1, 1, 2, 3));
+        var room = RulesKit.Room(Deck(10), Deck(1), out var link);
+        RulesKit.Run(room, link, (r, me, l) =>
+        {
+            foreach (var guid in me.CardInHand.Keys.Take(2)) l.Push(MsgType.C2S_申请烧卡, new ProtoMsg<int, int>(guid, r.回合数));
+            l.Push(MsgType.C2S_结束部署, 1);
+        }, r => RoundStarted(r, 2));
+
+        Assert.Equal(1, room.战斗录像.操作记录表.Count(o => o.类型 == 玩家操作记录类型.烧卡 && o.操作回合 == 1));
+        Assert.Equal(4 + 1 - 1, room.玩家状态[1].手牌数);
     }
 
     [Fact]

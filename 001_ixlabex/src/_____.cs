@@ -9,6 +9,8 @@ namespace ixlabex
         单次任务 = 1,
         多次任务 = 2,
         战役任务 = 3,
+        累计任务 = 4,
+        循环任务 = 5,
     }
 
     /// <summary>
@@ -140,6 +142,10 @@ namespace ixlabex
 
         S2C_请求录像列表结果 = 79,
         S2C_请求录像数据结果 = 80,
+        /// <summary>
+        /// Connection probe that the battle screen accepts and ignores.
+        /// </summary>
+        S2C_掉线测试 = 81,
 
         /// <summary>
         /// Client-to-server requests start at 10000. New codes go after 10068 so existing ones keep
@@ -240,6 +246,15 @@ namespace ixlabex
 
         C2S_请求录像列表 = 10067,
         C2S_请求录像数据 = 10068,
+
+        /// <summary>
+        /// Gives up the battle a disconnect interrupted, instead of resuming it with 10054.
+        /// </summary>
+        C2S_放弃战斗 = 10069,
+        /// <summary>
+        /// Tells the current server that the client is leaving for the server a match reply named.
+        /// </summary>
+        C2S_切换服务器成功 = 10070,
 
         /// <summary>
         /// Game-server-to-match-server traffic starts at 20000. The bare G2M value marks the start

@@ -27,7 +27,7 @@ public class BattleCell : MonoBehaviour
     private int 之前HP, 之前ATK;
     private 战场单位 之前单位;
 
-    internal enum 格子区域状态 { 可使用, 威胁范围, 不可使用 ,治疗范围, 异能触发}
+    internal enum 格子区域状态 { 可使用, 威胁范围, 不可使用 ,治疗范围, 异能触发, 无, 可攻击, 敌方区域闪动}
 
     private bool 动作中;
 
@@ -127,7 +127,7 @@ public class BattleCell : MonoBehaviour
     {
         if (battleUI_Sys == null || battleUI_Sys.教学中) return;
         //鼠标进入方格
-        if (battleUI_Sys.State.当前阶段 != 游戏阶段.战斗阶段 && battleUI_Sys.State.当前阶段 != 游戏阶段.重部署阶段) return;
+        if (battleUI_Sys.State.当前阶段 != 游戏阶段.战斗阶段 && battleUI_Sys.State.当前阶段 != 游戏阶段.部署阶段) return;
         if (!Application.isMobilePlatform && 当前使用卡牌 == null && 已部署单位 != null)
         {
             查看已部署卡牌中 = true;
@@ -237,7 +237,7 @@ public class BattleCell : MonoBehaviour
         // picked up again. Outside battle or redeploy phases, and during replay, nothing is picked
         // up.
         if (已部署单位 == null || 已存在单位 || 
-            (battleUI_Sys.State.当前阶段 != 游戏阶段.战斗阶段 && battleUI_Sys.State.当前阶段 != 游戏阶段.重部署阶段)) return;
+            (battleUI_Sys.State.当前阶段 != 游戏阶段.战斗阶段 && battleUI_Sys.State.当前阶段 != 游戏阶段.部署阶段)) return;
         if (battleUI_Sys.State.录像回放) return;
         pre重部署该格单位中 = true;
     }
@@ -347,15 +347,15 @@ public class BattleCell : MonoBehaviour
         else//符文
         {
             dCard_Other card = 当前使用卡牌.Cardmod as dCard_Other;
-            if (card.区域类型 == 区域类型.我方 && !为本机玩家方格子) return false;
-            if (card.区域类型 == 区域类型.敌方 && 为本机玩家方格子) return false;
+            if (card.区域类型 == 区域类型.我区域 && !为本机玩家方格子) return false;
+            if (card.区域类型 == 区域类型.敌区域 && 为本机玩家方格子) return false;
             战场单位 uD = battleUI_Sys.State.当前部署[全局X, Y];
             switch (card.格子要求)
             {
-                case 格子要求.空白格:
+                case 格子要求.无单位:
                     if (uD != null) return false;
                     break;
-                case 格子要求.非空白格:
+                case 格子要求.有单位:
                     if (uD == null) return false;
                     break;
                 default:
@@ -447,10 +447,10 @@ public class BattleCell : MonoBehaviour
         blink.StopAllCoroutines();
         switch (方式)
         {
-            case BattleState.单位生成表现枚举.正常:
+            case BattleState.单位生成表现枚举.瞬间切换:
                 切换显示已部署单位();
                 break;
-            case BattleState.单位生成表现枚举.抽取:
+            case BattleState.单位生成表现枚举.渐入:
                 切换显示已部署单位();  
                 动作控制器.Play("In",2);
                 break;
@@ -544,8 +544,8 @@ public class BattleCell : MonoBehaviour
         dCard_Other dc = cardmod as dCard_Other;
         // On a side the spell cannot touch, the cell falls back to its deployability colour
         // instead of threat.
-        if (dc.区域类型 == 区域类型.我方 && playerindex != 卡牌所属玩家index) return 返回区域可部署状态();/*不是所属玩家的格子，并且魔法只对己方，所以不可用*/
-        if (dc.区域类型 == 区域类型.敌方 && playerindex == 卡牌所属玩家index) return 返回区域可部署状态();/*是所属玩家的格子，并且魔法是对敌方，所以不可用*/
+        if (dc.区域类型 == 区域类型.我区域 && playerindex != 卡牌所属玩家index) return 返回区域可部署状态();/*不是所属玩家的格子，并且魔法只对己方，所以不可用*/
+        if (dc.区域类型 == 区域类型.敌区域 && playerindex == 卡牌所属玩家index) return 返回区域可部署状态();/*是所属玩家的格子，并且魔法是对敌方，所以不可用*/
         
         switch (dc.影响范围)
         {
@@ -734,19 +734,19 @@ public class BattleCell : MonoBehaviour
         动作控制器.SetBool("Blink", false);
         switch (表现方式)
         {
-            case BattleState.单位离场表现枚举.删除:
+            case BattleState.单位离场表现枚举.瞬间消失:
                 SoundSys.播放音效组("死亡");
                 动作控制器.Play("hide", 2);
                 break;
-            case BattleState.单位离场表现枚举.死亡:
+            case BattleState.单位离场表现枚举.渐隐消失:
                 SoundSys.播放音效组("死亡");
                 动作控制器.Play("UnitDisp", 2);
                 break;
-            case BattleState.单位离场表现枚举.回到手牌:
+            case BattleState.单位离场表现枚举.回手:
                 动作控制器.Play("hide", 2);
                 battleUI_Sys.表现回手卡牌(landpoint.transform.parent, ID);
                 break;
-            case BattleState.单位离场表现枚举.幻灭:
+            case BattleState.单位离场表现枚举.幻像消失:
                 动作控制器.Play("hide", 2);
                 battleUI_Sys.表现幻像消失(landpoint.transform.parent, 部署单位UI.sprite);
                 break;
@@ -825,8 +825,8 @@ public class BattleCell : MonoBehaviour
         dv = new Vector3(dv.y, -dv.x)*0.4f;
         // Both cells are cleared first so only the two temporary sprites are visible while they
         // fly.
-        单位消失表现(BattleState.单位离场表现枚举.删除);
-        from.单位消失表现(BattleState.单位离场表现枚举.删除);
+        单位消失表现(BattleState.单位离场表现枚举.瞬间消失);
+        from.单位消失表现(BattleState.单位离场表现枚举.瞬间消失);
         float dt = 0.4f;
         while (dt>0)
         {

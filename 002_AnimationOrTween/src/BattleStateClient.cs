@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using MathNet.Numerics.Random;
 using UnityEngine;
 
 /// <summary>
@@ -220,7 +221,7 @@ public class BattleStateClient : BattleState
             return;
         }
 
-        当前阶段 = 游戏阶段.回合开始;
+        当前阶段 = 游戏阶段.回合开始阶段;
         阶段经过时间 = 0;
     }
 
@@ -273,7 +274,7 @@ public class BattleStateClient : BattleState
         }
 
 
-        当前阶段 = 游戏阶段.游戏结束;
+        当前阶段 = 游戏阶段.战斗结束阶段;
 
 
     }
@@ -413,7 +414,7 @@ public class BattleStateClient : BattleState
         yield break;
     }
 
-    public override void 客户端表现结算效应(int 触发坐标X, int 触发坐标Y, int PCindex, string 说明, int 说明参数, float 持续时间, dCard 相关卡牌, List<Vect> 影响区域 = null, 异能提示类型 type = 异能提示类型.异能效果)
+    public override void 客户端表现结算效应(int 触发坐标X, int 触发坐标Y, int PCindex, string 说明, int 说明参数, float 持续时间, dCard 相关卡牌, List<Vect> 影响区域 = null, 异能提示类型 type = 异能提示类型.有益)
     {
         // The duration is shortened by 0.1s so the flashes end slightly before the next event.
         持续时间 -= 0.1f;
@@ -444,7 +445,7 @@ public class BattleStateClient : BattleState
                 {
                     ClientUISys.CellsGird[item.X, item.Y].异能时闪动单位(持续时间, false);
                     ClientUISys.CellsGird[item.X, item.Y].异能时闪动(持续时间,
-                        type == 异能提示类型.异能无效 ? BattleCell.格子区域状态.威胁范围 : BattleCell.格子区域状态.无);
+                        type == 异能提示类型.有害 ? BattleCell.格子区域状态.威胁范围 : BattleCell.格子区域状态.无);
                 }
             }
         }

@@ -113,7 +113,7 @@ public class BattleUI_HandCard : MonoBehaviour
     }
     void Down(BaseEventData arg0)
     {
-        if (Sys.State.当前阶段 != 游戏阶段.游戏中 && Sys.State.当前阶段 != 游戏阶段.目标选择) return;
+        if (Sys.State.当前阶段 != 游戏阶段.部署阶段 && Sys.State.当前阶段 != 游戏阶段.目标选择) return;
 
         // The tip opens for the local player's own cards, or for an opponent's card only after it
         // has been revealed (洞察).
@@ -258,7 +258,7 @@ public class BattleUI_HandCard : MonoBehaviour
     //开始拖动卡牌
     public void 拖动卡牌()
     {
-        if (Sys.State.当前阶段 != 游戏阶段.游戏中) return;
+        if (Sys.State.当前阶段 != 游戏阶段.部署阶段) return;
 
         // Replays and the opponent's cards can never start a drag.
         if (Sys.State.录像回放||Sys.本机玩家编号 != playerIndex)
@@ -286,11 +286,11 @@ public class BattleUI_HandCard : MonoBehaviour
         cardwidth = le.preferredWidth;
         Sys = sys;
     }
-    public void 隐藏卡牌(BattleState.失去卡牌表现枚举 表现方式=BattleState.失去卡牌表现枚举.消失, float 延迟 = 0)
+    public void 隐藏卡牌(BattleState.失去卡牌表现枚举 表现方式=BattleState.失去卡牌表现枚举.正常, float 延迟 = 0)
     {
         switch (表现方式)
         {
-            case BattleState.失去卡牌表现枚举.消失:
+            case BattleState.失去卡牌表现枚举.正常:
                 Destroy(gameObject);
                 break;
             case BattleState.失去卡牌表现枚举.放逐:
@@ -313,7 +313,7 @@ public class BattleUI_HandCard : MonoBehaviour
                 StartCoroutine(SCCard(5, cardwidth, 0.4f, 延迟));
                 Destroy(gameObject, 0.5f + 延迟);
                 break;
-            case BattleState.失去卡牌表现枚举.摧毁:
+            case BattleState.失去卡牌表现枚举.被弃掉:
                 if (部署标记UI != null)
                 {
                     部署标记UI.transform.localScale = Vector3.zero;
@@ -389,7 +389,7 @@ public class BattleUI_HandCard : MonoBehaviour
         StartCoroutine(SCCard(cardwidth, 0, 0.4f, 延迟));
         switch (表现方式)
         {
-            case BattleState.获得卡牌表现枚举.抽牌:
+            case BattleState.获得卡牌表现枚举.从牌库获得:
                 if (Sys.本机玩家编号 == playerIndex || Sys.State.录像回放)
                 {
                     StartCoroutine(MoveCard(stpos, Vector3.down * 300 + Vector3.left * 500, 0.5f, 延迟));
@@ -399,7 +399,7 @@ public class BattleUI_HandCard : MonoBehaviour
                     StartCoroutine(MoveCard(stpos, Vector3.up * 300 + Vector3.right * 400, 0.5f, 延迟));
                 }
                 break;
-            case BattleState.获得卡牌表现枚举.生成:
+            case BattleState.获得卡牌表现枚举.从场上获得:
                 StartCoroutine(showCard(延迟));
                 break;
             case BattleState.获得卡牌表现枚举.添加:
@@ -517,7 +517,7 @@ public class BattleUI_HandCard : MonoBehaviour
                     边色 = 普通卡框边;
                     底色 = 普通卡框;
                     break;
-                case 卡牌稀有度.罕见:
+                case 卡牌稀有度.稀有:
                     边色 = 稀有卡框边;
                     底色 = 稀有卡框;
                     break;
@@ -633,7 +633,7 @@ public class BattleUI_HandCard : MonoBehaviour
         {
             return;
         }
-        if (Sys.State.当前阶段 != 游戏阶段.游戏中)
+        if (Sys.State.当前阶段 != 游戏阶段.部署阶段)
         {
             return;
         }

@@ -1,4 +1,5 @@
 using ixlabex;
+using MathNet.Numerics.Random;
 using ProtoBuf;
 using System;
 using System.Collections;
@@ -126,7 +127,7 @@ public class BattleUI_Sys : MonoBehaviour
     /// </summary>
     void ClickEndTrunBu()
     {
-        if (State.当前阶段 != 游戏阶段.初始卡牌部署) { return; }
+        if (State.当前阶段 != 游戏阶段.部署阶段) { return; }
         if (State.录像回放) { return; }
         使用卡牌(null);
         if (!Ready提示.activeSelf && 本地玩家数据.本轮部署方案.Count == 0)
@@ -145,7 +146,7 @@ public class BattleUI_Sys : MonoBehaviour
     public void EndTrun()
     {
         使用卡牌(null);
-        Network.Instance.Client.SendMsg(MsgType.部署完成Req, 1);
+        Network.Instance.Client.SendMsg(MsgType.C2S_结束部署, 1);
         WaitMask.SetActive(true);
     }
 
@@ -401,7 +402,7 @@ public class BattleUI_Sys : MonoBehaviour
         if (State.录像回放)
         {
             if (暂停录像) return;
-            if (State.当前阶段 == 游戏阶段.胜利或者失败) { return; }
+            if (State.当前阶段 == 游戏阶段.战斗结束阶段) { return; }
         }
         提示间隔 -= Time.deltaTime;
         State.经过时间(Time.deltaTime + Math.Min(1, 教学时间));
@@ -427,7 +428,7 @@ public class BattleUI_Sys : MonoBehaviour
         // During the flow-control phase incoming battle messages are left in the queue and read on
         // a later frame.
         if (State.当前阶段 == 游戏阶段.流程控制中) { return; }
-        对方思考中提示.SetActive(State.当前阶段 == 游戏阶段.对方思考中);
+        对方思考中提示.SetActive(State.当前阶段 == 游戏阶段.己方结束部署等待对手阶段);
         MsgType msgtype = 0;
         bool NewMsg = false;
         MemoryStream mb = Network.RecvBattleMsg(out msgtype, out NewMsg);
@@ -441,9 +442,9 @@ public class BattleUI_Sys : MonoBehaviour
                 case 0:
                     return;
                 //掉线
-                case MsgType.掉线测试:
+                case MsgType.S2C_掉线测试:
                     break;
-                case MsgType.玩家信息:
+                case MsgType.S2C_双方都已进入房间_战斗开始:
                     {
                         // These cases skip a message with no body. The turn-time, opponent-deploy
                         // and win/loss cases deserialize mb without that check.
@@ -452,40 +453,40 @@ public class BattleUI_Sys : MonoBehaviour
                         初始化玩家信息(data.m2, data.m1);
                     }
                     break;
-                case MsgType.烧卡:
+                case MsgType.S2C_确认烧卡:
                     {
                         if (mb == null) break;
                         var data = Serializer.Deserialize<int>(mb);
                         确认烧卡(data);
                     }
                     break;
-                case MsgType.卡牌部署:
+                case MsgType.S2C_确认使用卡牌:
                     {
                         if (mb == null) break;
                         var data = Serializer.Deserialize<卡牌使用方案>(mb);
                         确认使用卡牌(data);
                     }
                     break;
-                case MsgType.取消部署:
+                case MsgType.S2C_确认取消部署:
                     {
                         if (mb == null) break;
                         var data = Serializer.Deserialize<卡牌使用方案>(mb);
                         确认取消部署(data);
                     }
                     break;
-                case MsgType.回合部署剩余时间:
+                case MsgType.S2C_部署阶段15秒倒计时开始:
                     {
                         var data = Serializer.Deserialize<int>(mb);
                         部署阶段15秒倒计时开始(data);
                     }
                     break;
-                case MsgType.对方阶段部署:
+                case MsgType.S2C_部署阶段结束:
                     {
                         var data = Serializer.Deserialize<回合部署记录>(mb);
                         State.收到部署记录(data);
                     }
                     break;
-                case MsgType.开局发牌:
+                case MsgType.S2C_初始部署通知:
                     {
                         if (mb == null) break;
                         var data = Serializer.Deserialize<战场状态>(mb);
@@ -493,31 +494,31 @@ public class BattleUI_Sys : MonoBehaviour
                         发现初始部署(data);
                     }
                     break;
-                case MsgType.你失败了:
+                case MsgType.S2C_游戏失败:
                     {
                         // If the phase is still the main menu, it leaves the battle at once. The
                         // state fields below are still set.
                         if (State.当前阶段 == 游戏阶段.主菜单)
                         { 返回菜单(); }
                         SurButton.gameObject.SetActive(false);
-                        State.当前阶段 = 游戏阶段.胜利或者失败;
+                        State.当前阶段 = 游戏阶段.战斗结束阶段;
                         已失败 = true;
                         结束原因 = Serializer.Deserialize<BattleState.游戏结束原因>(mb);
                     }
                     break;
-                case MsgType.你胜利了:
+                case MsgType.S2C_游戏获胜:
                     {
                         SurButton.gameObject.SetActive(false);
                         if (State.当前阶段 == 游戏阶段.主菜单)
                         { 返回菜单(); }
-                        State.当前阶段 = 游戏阶段.胜利或者失败;
+                        State.当前阶段 = 游戏阶段.战斗结束阶段;
                         已获胜 = true;
                         结束原因 = Serializer.Deserialize<BattleState.游戏结束原因>(mb);
                     }
                     break;
-                case MsgType.开始连线:
+                case MsgType.C2S_结束部署:
                     {
-                        State.当前阶段 = 游戏阶段.对方思考中;
+                        State.当前阶段 = 游戏阶段.己方结束部署等待对手阶段;
                         EndTurnButton.gameObject.SetActive(false);
                     }
                     break;
@@ -559,19 +560,19 @@ public class BattleUI_Sys : MonoBehaviour
                     return;
                 switch (tp.类型)
                 {
-                    case 玩家操作记录类型.使用单位:
+                    case 玩家操作记录类型.使用卡牌:
                         确认使用卡牌(tp.方案, tp.操作玩家 == 1);
                         break;
-                    case 玩家操作记录类型.取消部署:
+                    case 玩家操作记录类型.取消使用卡牌:
                         确认取消部署(tp.方案, tp.操作玩家 == 1);
                         break;
                     case 玩家操作记录类型.烧卡:
                         确认烧卡(tp.方案.卡牌guID, tp.操作玩家 == 1);
                         break;
-                    case 玩家操作记录类型.完成部署:
+                    case 玩家操作记录类型.部署结束:
                         State.玩家状态[tp.操作玩家].结束部署 = true;
                         break;
-                    case 玩家操作记录类型.完成回合:
+                    case 玩家操作记录类型.部署阶段结束:
                         // For a turn-end record, 操作玩家 holds the random seed rather than a player
                         // index.
                         State.RD = new MersenneTwister(tp.操作玩家);
@@ -579,7 +580,7 @@ public class BattleUI_Sys : MonoBehaviour
                         break;
                     case 玩家操作记录类型.投降:
                         State.客户端中心提示("{0}投降了。", State.玩家状态[tp.操作玩家].名称);
-                        State.当前阶段 = 游戏阶段.胜利或者失败;
+                        State.当前阶段 = 游戏阶段.战斗结束阶段;
                         拳头毁灭动画(tp.操作玩家);
                         break;
                 }
@@ -632,18 +633,18 @@ public class BattleUI_Sys : MonoBehaviour
         拳头毁灭动画(1);
         switch (结束原因)
         {
-            case BattleState.游戏结束原因.投降:
+            case BattleState.游戏结束原因.玩家投降:
                 // x = 4 - 3*index picks column 4 for player 0 and column 1 for player 1, both on
                 // the middle row.
                 CellsGird[4 - 本机玩家编号 * 3, 1].PopText(string.Format(LanguageTool.GetTextByKey("对手投降!")), 0);
                 break;
-            case BattleState.游戏结束原因.最后回合生命相同:
+            case BattleState.游戏结束原因.回合数平局随机胜负:
                 Pop中心提示(LanguageTool.GetTextByKey("最终回合生命相同，猜硬币正面获胜"));
                 break;
-            case BattleState.游戏结束原因.最后回合生命:
+            case BattleState.游戏结束原因.回合数上限:
                 Pop中心提示(LanguageTool.GetTextByKey("最终回合,生命高的玩家获胜"));
                 break;
-            case BattleState.游戏结束原因.平局:
+            case BattleState.游戏结束原因.平局随机胜负:
                 Pop中心提示(LanguageTool.GetTextByKey("平局，猜硬币正面获胜"));
                 break;
         }
@@ -652,15 +653,15 @@ public class BattleUI_Sys : MonoBehaviour
         获胜画面.SetActive(true);
         switch (结束原因)
         {
-            case BattleState.游戏结束原因.掉线:
+            case BattleState.游戏结束原因.对方掉线:
                 获胜画面文本.text = "对手掉线了，你获得了胜利。"; break;
-            case BattleState.游戏结束原因.投降:
+            case BattleState.游戏结束原因.玩家投降:
                 获胜画面文本.text = "对手投降了，你获得了胜利！"; break;
-            case BattleState.游戏结束原因.最后回合生命相同:
+            case BattleState.游戏结束原因.回合数平局随机胜负:
                 获胜画面文本.text = LanguageTool.GetTextByKey("最终回合生命相同，猜硬币正面获胜"); break;
-            case BattleState.游戏结束原因.最后回合生命:
+            case BattleState.游戏结束原因.回合数上限:
                 获胜画面文本.text = LanguageTool.GetTextByKey("最终回合,生命高的玩家获胜"); break;
-            case BattleState.游戏结束原因.平局:
+            case BattleState.游戏结束原因.平局随机胜负:
                 获胜画面文本.text = LanguageTool.GetTextByKey("平局，猜硬币正面获胜"); break;
         }
     }
@@ -673,13 +674,13 @@ public class BattleUI_Sys : MonoBehaviour
         拳头毁灭动画(0);
         switch (结束原因)
         {
-            case BattleState.游戏结束原因.最后回合生命相同:
+            case BattleState.游戏结束原因.回合数平局随机胜负:
                 Pop中心提示(LanguageTool.GetTextByKey("最终回合生命相同，猜硬币正面获胜"));
                 break;
-            case BattleState.游戏结束原因.最后回合生命:
+            case BattleState.游戏结束原因.回合数上限:
                 Pop中心提示(LanguageTool.GetTextByKey("最终回合,生命高的玩家获胜"));
                 break;
-            case BattleState.游戏结束原因.平局:
+            case BattleState.游戏结束原因.平局随机胜负:
                 Pop中心提示(LanguageTool.GetTextByKey("平局，猜硬币正面获胜"));
                 break;
         }
@@ -738,7 +739,7 @@ public class BattleUI_Sys : MonoBehaviour
             重连初始化战场(bsd);
         }
         State.当前阶段 = bsd.阶段;
-        if (bsd.阶段 == 游戏阶段.战斗开始阶段处理)
+        if (bsd.阶段 == 游戏阶段.战斗开始阶段)
         {
             State.阶段经过时间 = 0;
             State.战斗开始阶段处理();
@@ -778,7 +779,7 @@ public class BattleUI_Sys : MonoBehaviour
             {
                 card.模板 = DBtools.GetCardMod(card.ID);
                 本地玩家数据.CardInHand.Add(card.GUID, card);
-                获得卡牌表现(本机玩家编号, card, BattleState.获得卡牌表现枚举.初始获得卡牌, -1);
+                获得卡牌表现(本机玩家编号, card, BattleState.获得卡牌表现枚举.直接出现, -1);
             }
         }
         if (enhand != null)
@@ -787,7 +788,7 @@ public class BattleUI_Sys : MonoBehaviour
             {
                 card.模板 = DBtools.GetCardMod(card.ID);
                 敌对玩家数据.CardInHand.Add(card.GUID, card);
-                获得卡牌表现(1 - 本机玩家编号, card, BattleState.获得卡牌表现枚举.初始获得卡牌, -1);
+                获得卡牌表现(1 - 本机玩家编号, card, BattleState.获得卡牌表现枚举.直接出现, -1);
             }
         }
     }
@@ -832,7 +833,7 @@ public class BattleUI_Sys : MonoBehaviour
             for (int j = 0; j < 战场中单位表.Count; j++)
             {
                 var w = 战场中单位表[j];
-                var unit = State.生成战场单位(w.ID, w.X, w.Y);
+                var unit = State.生成战场单位(w.ID, w.X, w.Y, 0);
                 // Buffs the new unit got from its template are removed before the saved buffs are
                 // applied. A copy of the list is iterated because 操作BUFF changes the list.
                 if (unit.Buff列表.Count > 0)
@@ -852,7 +853,7 @@ public class BattleUI_Sys : MonoBehaviour
                 if (w.TEs != null)
                     unit.已触发效应 = w.TEs;
                 unit.数据.生命 = w.生命;
-                State.更新单位显示(unit);
+                State.更新单位显示(unit, 0);
             }
         }
     }
@@ -880,7 +881,7 @@ public class BattleUI_Sys : MonoBehaviour
         foreach (战场单位 i in State.当前部署)
         {
             if (i == null) { continue; }
-            else State.单位离场(i, BattleState.单位离场表现枚举.忽略离场处理);
+            else State.单位离场(i, BattleState.单位离场表现枚举.无);
         }
     }
 
@@ -890,12 +891,12 @@ public class BattleUI_Sys : MonoBehaviour
         敌对玩家数据.CardInHand.Clear();
         foreach (var card in MyHandCards)
         {
-            card.Value.隐藏卡牌(BattleState.失去卡牌表现枚举.战斗刷新无表现, 0);
+            card.Value.隐藏卡牌(BattleState.失去卡牌表现枚举.瞬间, 0);
         }
         MyHandCards.Clear();
         foreach (var card in EmHandCards)
         {
-            card.Value.隐藏卡牌(BattleState.失去卡牌表现枚举.战斗刷新无表现, 0);
+            card.Value.隐藏卡牌(BattleState.失去卡牌表现枚举.瞬间, 0);
         }
         EmHandCards.Clear();
     }
@@ -937,18 +938,18 @@ public class BattleUI_Sys : MonoBehaviour
     /// </summary>
     internal void 拖拽部署卡牌(BattleUI_HandCard handui)
     {
-        if (State.当前阶段 != 游戏阶段.初始卡牌部署) return;
+        if (State.当前阶段 != 游戏阶段.部署阶段) return;
         if (当前使用卡牌 == null || handui == null) return;
         if (当前部署悬停X < 0 || 当前部署悬停Y < 0)
         {
             if (handui.已部署)
             {
-                Network.Instance.Client.SendMsg(MsgType.卡牌部署请求, new 卡牌使用方案(当前使用卡牌.Cardmod.ID, handui.CARDGUID, State.回合数, 当前部署悬停X, 当前部署悬停Y, 当前使用卡牌.Cardmod.类型 == 卡牌类型.英雄));
+                Network.Instance.Client.SendMsg(MsgType.C2S_使用卡牌, new 卡牌使用方案(当前使用卡牌.Cardmod.ID, handui.CARDGUID, State.回合数, 当前部署悬停X, 当前部署悬停Y, 当前使用卡牌.Cardmod.类型 == 卡牌类型.单位));
                 WaitMask.SetActive(true);
             }
             if (拖入燃烧区域)
             {
-                Network.Instance.Client.SendMsg(MsgType.烧卡请求, new ProtoMsg<int, int>(当前使用卡牌.CARDGUID, State.回合数));
+                Network.Instance.Client.SendMsg(MsgType.C2S_申请烧卡, new ProtoMsg<int, int>(当前使用卡牌.CARDGUID, State.回合数));
                 WaitMask.SetActive(true);
             }
             使用卡牌(null);
@@ -980,7 +981,7 @@ public class BattleUI_Sys : MonoBehaviour
         // dropped in column 0 sends nothing.
         if (当前使用卡牌.已部署 || 全局X > 0)
         {
-            Network.Instance.Client.SendMsg(MsgType.卡牌部署请求, new 卡牌使用方案(当前使用卡牌.Cardmod.ID, 当前使用卡牌.CARDGUID, State.回合数, 全局X, 全局Y, 当前使用卡牌.Cardmod.类型 == 卡牌类型.英雄));
+            Network.Instance.Client.SendMsg(MsgType.C2S_使用卡牌, new 卡牌使用方案(当前使用卡牌.Cardmod.ID, 当前使用卡牌.CARDGUID, State.回合数, 全局X, 全局Y, 当前使用卡牌.Cardmod.类型 == 卡牌类型.单位));
             WaitMask.SetActive(true);
         }
         使用卡牌(null);
@@ -1004,7 +1005,7 @@ public class BattleUI_Sys : MonoBehaviour
                     当前使用卡牌.切换悬停格子状态(false);
                 }
             }
-            if (当前使用卡牌 != null && 当前使用卡牌.Cardmod.类型 == 卡牌类型.异能)
+            if (当前使用卡牌 != null && 当前使用卡牌.Cardmod.类型 == 卡牌类型.辅助)
                 CellsGird[x, y].取消部署(当前使用卡牌);
             return;
         }
@@ -1012,7 +1013,7 @@ public class BattleUI_Sys : MonoBehaviour
         当前部署悬停X = x; 当前部署悬停Y = y;
         if (当前使用卡牌 == null) { return; }
         当前使用卡牌.切换悬停格子状态(true);
-        if (当前使用卡牌.Cardmod.类型 == 卡牌类型.英雄)
+        if (当前使用卡牌.Cardmod.类型 == 卡牌类型.单位)
         {
             CellsGird[x, y].切换显示已部署单位();
         }
@@ -1092,7 +1093,7 @@ public class BattleUI_Sys : MonoBehaviour
         }
         云层控制.SetBool("HIDE", true);
         Pop公告("双方部署结束，战斗开始");
-        State.当前阶段 = 游戏阶段.双方部署结束;
+        State.当前阶段 = 游戏阶段.对垒开始阶段;
         State.阶段经过时间 = 0;
         Timer.gameObject.SetActive(false);
         EndTurnButton.gameObject.SetActive(false);
@@ -1382,7 +1383,7 @@ public class BattleUI_Sys : MonoBehaviour
         EndTurnButton.gameObject.SetActive(true);
         判断是否提示Ready按钮();
         烧卡教学();
-        State.当前阶段 = 游戏阶段.初始卡牌部署;
+        State.当前阶段 = 游戏阶段.部署阶段;
     }
 
     /// <summary>
@@ -1586,7 +1587,7 @@ public class BattleUI_Sys : MonoBehaviour
         敌对玩家数据.CardInHand.Remove(burn.X);
         敌对玩家数据.剩余法力 += 1;
         BattleUI_HandCard o = EmHandCards[burn.X];
-        o.隐藏卡牌(BattleState.失去卡牌表现枚举.战斗刷新无表现, 0);
+        o.隐藏卡牌(BattleState.失去卡牌表现枚举.瞬间, 0);
         EmHandCards.Remove(burn.X);
     }
 
@@ -1606,7 +1607,7 @@ public class BattleUI_Sys : MonoBehaviour
         使用卡牌(null);
         设置界面.SetActive(false);
         WaitMask.SetActive(true);
-        Network.Instance.Client.SendMsg(MsgType.投降请求, 1);
+        Network.Instance.Client.SendMsg(MsgType.S2C_游戏失败, 1);
     }
 
     /// <summary>
@@ -1738,19 +1739,19 @@ public class BattleUI_Sys : MonoBehaviour
             {
                 switch (tp.类型)
                 {
-                    case 玩家操作记录类型.使用单位:
+                    case 玩家操作记录类型.使用卡牌:
                         确认使用卡牌(tp.方案, tp.操作玩家 == 1);
                         break;
-                    case 玩家操作记录类型.取消部署:
+                    case 玩家操作记录类型.取消使用卡牌:
                         确认取消部署(tp.方案, tp.操作玩家 == 1);
                         break;
                     case 玩家操作记录类型.烧卡:
                         确认烧卡(tp.方案.卡牌guID, tp.操作玩家 == 1);
                         break;
-                    case 玩家操作记录类型.完成部署:
+                    case 玩家操作记录类型.部署结束:
                         State.玩家状态[tp.操作玩家].结束部署 = true;
                         break;
-                    case 玩家操作记录类型.完成回合:
+                    case 玩家操作记录类型.部署阶段结束:
                         State.RD = new MersenneTwister(tp.操作玩家);
                         部署阶段结束();
                         nextmove++;
@@ -1758,7 +1759,7 @@ public class BattleUI_Sys : MonoBehaviour
                         return;
                     case 玩家操作记录类型.投降:
                         State.客户端中心提示("{0}投降了。", State.玩家状态[tp.操作玩家].名称);
-                        State.当前阶段 = 游戏阶段.胜利或者失败;
+                        State.当前阶段 = 游戏阶段.战斗结束阶段;
                         nextmove++;
                         State.回合经过时间 = tp.操作时间;
                         拳头毁灭动画(tp.操作玩家);

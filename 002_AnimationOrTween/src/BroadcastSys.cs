@@ -44,10 +44,10 @@ public class BroadcastSys : MonoBehaviour {
     {
         // Both handlers are registered before the first query is sent, so the reply has somewhere
         // to go.
-        Network.注册消息(MsgType.查询公告信息__协议定义, 消息处理_处理公告信息);
-        Network.注册消息(MsgType.查询补偿物品__协议定义,消息处理_补偿物品信息);
+        Network.注册消息(MsgType.S2C_推送公告信息, 消息处理_处理公告信息);
+        Network.注册消息(MsgType.S2C_推送补偿物品,消息处理_补偿物品信息);
         消息_查看新套牌 msg = new 消息_查看新套牌(2);
-        Network.Instance.Client.SendMsg(MsgType.查看公告信息__协议定义, msg);
+        Network.Instance.Client.SendMsg(MsgType.C2S_查询公告信息, msg);
 	}
 
     #region 广播
@@ -164,7 +164,7 @@ public class BroadcastSys : MonoBehaviour {
         {
             deltaTime = 0;
             消息_查看新套牌 msg = new 消息_查看新套牌(2);
-            Network.Instance.Client.SendMsg(MsgType.查看公告信息__协议定义, msg);
+            Network.Instance.Client.SendMsg(MsgType.C2S_查询公告信息, msg);
             
         }
     }

@@ -35,7 +35,7 @@ public class CardCommon : CardBase
         CostText.text = cardInfo.dCardInfo.Cost + string.Empty;
 
         //若为谋略类卡牌，则隐藏攻防数值
-        if (cardInfo.dCardInfo.类型 == 卡牌类型.谋略卡)
+        if (cardInfo.dCardInfo.类型 == 卡牌类型.辅助)
         {
             this.ATKNumText.enabled = false;
             this.HPNumText.enabled = false;

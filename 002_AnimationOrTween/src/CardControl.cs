@@ -1152,7 +1152,7 @@ public class CardControl : MonoBehaviour
         }
         else if (!选择生物.isOn && 选择法术.isOn)
         {
-            cardDisplayList = cardDisplayList.FindAll(s => s.dCardInfo.类型 == 卡牌类型.法术);
+            cardDisplayList = cardDisplayList.FindAll(s => s.dCardInfo.类型 == 卡牌类型.辅助);
         }
         for (int i = 0; i < cardDisplayList.Count; i++)
         {
@@ -1303,11 +1303,11 @@ public class CardControl : MonoBehaviour
     {
         // Each deck operation has its own result message. Create, copy, rename, save and delete
         // are told apart by message type, not by the payload.
-        Network.注册消息(MsgType.MsgID_保存套牌相关信息结果, AddNewDeckCallback);
-        Network.注册消息(MsgType.MsgID_保存套牌相关信息结果_复制, CopyDeckCallback);
-        Network.注册消息(MsgType.MsgID_保存套牌相关信息结果_改名, ChangeDeckNameCallback);
-        Network.注册消息(MsgType.MsgID_保存套牌相关信息结果_套牌构筑, SaveDeckCallback);
-        Network.注册消息(MsgType.MsgID_保存套牌相关信息结果_移除, RemoveDeckCallback);
+        Network.注册消息(MsgType.S2C_新建套牌结果, AddNewDeckCallback);
+        Network.注册消息(MsgType.S2C_复制套牌结果, CopyDeckCallback);
+        Network.注册消息(MsgType.S2C_修改套牌名结果, ChangeDeckNameCallback);
+        Network.注册消息(MsgType.S2C_保存当前套牌结果, SaveDeckCallback);
+        Network.注册消息(MsgType.S2C_删除当前套牌结果, RemoveDeckCallback);
 
     }
 

@@ -74,16 +74,16 @@ public class CardInDeck : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         // place.
         switch (cardInfo.dCardInfo.稀有度)
         {
-            case 卡牌稀有度.paletteM_1:
+            case 卡牌稀有度.普通:
                 CardNameText.text = cardInfo.dCardInfo.Name;
                 break;
-            case 卡牌稀有度.paletteM_2:
+            case 卡牌稀有度.稀有:
                 CardNameText.text = "<color=#12B5E8FF>" + cardInfo.dCardInfo.Name + "</color>";
                 break;
-            case 卡牌稀有度.paletteM_3:
+            case 卡牌稀有度.史诗:
                 CardNameText.text = "<color=#A64BDFFF>" + cardInfo.dCardInfo.Name + "</color>";
                 break;
-            case 卡牌稀有度.paletteM_4:
+            case 卡牌稀有度.传说:
                 CardNameText.text = "<color=#F98B00FF>" + cardInfo.dCardInfo.Name + "</color>";
                 break;
         }

@@ -60,7 +60,7 @@ public class CardInShop : CardBase {
         NameText.text = card.dCardInfo.Name;    //显示卡名
         InfoText.text = Regex.Unescape(card.dCardInfo.描述);  //显示卡牌描述
         CostText.text = card.dCardInfo.Cost + string.Empty; //显示卡牌的费用
-        if (cardInfo.dCardInfo.类型 == 卡牌类型.功能) //如果是法术牌
+        if (cardInfo.dCardInfo.类型 == 卡牌类型.辅助) //如果是法术牌
         {
             //把攻击相关设置为不可见
             ATKNumText.enabled = false;

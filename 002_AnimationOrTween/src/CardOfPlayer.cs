@@ -80,7 +80,7 @@ public class CardOfPlayer : CardBase
         if (Player.玩家数据.新卡列表.Contains(cardInfo.dCardInfo.ID))
         {
             消息_查看新套牌 msg = new 消息_查看新套牌(cardInfo.dCardInfo.ID);
-            Network.Instance.Client.SendMsg(MsgType.card_RemoveNewFlag, msg);//移除NewCard标志
+            Network.Instance.Client.SendMsg(MsgType.C2S_查看新卡牌, msg);//移除NewCard标志
         }
     }
     /// <summary>
@@ -151,7 +151,7 @@ public class CardOfPlayer : CardBase
             }
             CostText.text = cardInfo.dCardInfo.Cost + "";
             //攻血信息
-            if (cardInfo.dCardInfo.类型 == 卡牌类型.paletteM_2)
+            if (cardInfo.dCardInfo.类型 == 卡牌类型.辅助)
             {
                 ATKNumText.enabled = false;
                 HPNumText.enabled = false;
@@ -219,7 +219,7 @@ public class CardOfPlayer : CardBase
         if (Player.玩家数据.新卡列表.Contains(cardInfo.dCardInfo.ID))
         {
             消息_查看新套牌 msg = new 消息_查看新套牌(cardInfo.dCardInfo.ID);
-            Network.Instance.Client.SendMsg(MsgType.card_RemoveNewFlag, msg);//移除NewCard标志
+            Network.Instance.Client.SendMsg(MsgType.C2S_查看新卡牌, msg);//移除NewCard标志
         }
         // A race-limited card still clears its new flag and plays the race warning, but is never
         // dragged.

@@ -22,14 +22,14 @@ public class CreatePlayer : MonoBehaviour
     {
         // Registered in Start and removed in OnDestroy, so the create-result handler lives exactly
         // as long as this screen.
-        Network.注册消息(MsgType.创建角色结果, 消息处理_创建角色结果);
+        Network.注册消息(MsgType.S2C_创建角色结果, 消息处理_创建角色结果);
     }
     void Awake()
     {
     }
     void OnDestroy()
     {
-        Network.注销消息(MsgType.创建角色结果);
+        Network.注销消息(MsgType.S2C_创建角色结果);
     }
     /// <summary>
     /// 角色名字长度合法性检测
@@ -145,7 +145,7 @@ public class CreatePlayer : MonoBehaviour
             // The invite code is sent as typed; an empty field is sent empty.
             msg.激活码  = inputCode.text;
             //发送消息  
-            Network.Instance.Client.SendMsg<消息_创建角色>(MsgType.创建角色, msg);
+            Network.Instance.Client.SendMsg<消息_创建角色>(MsgType.C2S_创建角色, msg);
         }
         catch (Exception e)
         {

@@ -10,7 +10,7 @@ public class DaemonSystem : MonoBehaviour {
 	/// </summary>
 	void Start () {
         DontDestroyOnLoad(gameObject);
-        Network.注册消息(MsgType.账号注销_Return, 消息处理_账号注销结果);
+        Network.注册消息(MsgType.S2C_账号注销结果, 消息处理_账号注销结果);
     }
 
     void OnDestroy()

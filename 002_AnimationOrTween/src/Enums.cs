@@ -52,3 +52,16 @@ public enum 对目标特效类型
     绑定目标 = 2,
     绑定触发点 = 3
 }
+/// <summary>
+/// Day names shown for the bits of 赛事.开放周期. Bit 0 is Sunday, as in DayOfWeek.
+/// </summary>
+public enum 赛事开放周期
+{
+    周日 = 0,
+    周一 = 1,
+    周二 = 2,
+    周三 = 3,
+    周四 = 4,
+    周五 = 5,
+    周六 = 6
+}

@@ -63,7 +63,7 @@ public class EventUIItemCtrl : MonoBehaviour
     /// ca is read without a null check, so callers must pass a card. Once initialised, a null card
     /// also makes Update and Onhover do nothing.
     /// </summary>
-    internal void 初始化(string 说明文本, float 持续时间, bool 左方, Sprite Icon, Transform overpos, BattleUI_Sys s, dCard ca = null, Vect mypos = null, List<Vect> pos = null, BattleState.异能提示类型 type = BattleState.异能提示类型.死亡区)
+    internal void 初始化(string 说明文本, float 持续时间, bool 左方, Sprite Icon, Transform overpos, BattleUI_Sys s, dCard ca = null, Vect mypos = null, List<Vect> pos = null, BattleState.异能提示类型 type = BattleState.异能提示类型.单位死亡)
     {
         类型 = type;
         说明区域.text = 说明文本;
@@ -86,14 +86,14 @@ public class EventUIItemCtrl : MonoBehaviour
         (body.transform as RectTransform).SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, preferredWidth);
         switch (type)
         {
-            case BattleState.异能提示类型.死亡区:
+            case BattleState.异能提示类型.单位死亡:
                 死亡提示.SetActive(true);
                 break;
-            case BattleState.异能提示类型.烧卡区:
+            case BattleState.异能提示类型.烧卡:
                 SoundSys.播放音效组("烧卡");
                 烧卡提示.SetActive(true);
                 break;
-            case BattleState.异能提示类型.弃牌区:
+            case BattleState.异能提示类型.弃牌:
                 弃牌提示.SetActive(true);
                 break;
             default:
@@ -116,10 +116,10 @@ public class EventUIItemCtrl : MonoBehaviour
         hover = isON;
         if (isON)
         {
-            if (sys.State.当前阶段 == 游戏阶段.第一阶段_随从出击阶段 || sys.State.当前阶段 == 游戏阶段.监狱效果)
+            if (sys.State.当前阶段 == 游戏阶段.对垒动画阶段 || sys.State.当前阶段 == 游戏阶段.监狱效果)
             {
-                sys.ShowCardTip(相关卡牌);
-                if (触发位置 != null && 相关卡牌.类型 == 卡牌类型.被动异能)
+                sys.ShowCardTip(相关卡牌, Vector3.zero);
+                if (触发位置 != null && 相关卡牌.类型 == 卡牌类型.单位)
                 {
                     sys.CellsGird[触发位置.X, 触发位置.Y].异能时闪动(99, BattleCell.格子区域状态.可使用);
                 }

@@ -60,15 +60,15 @@ public class GMControl : MonoBehaviour {
 
         PRITALIAEventDispatch.RegisterEvent("OnConnect", OnLoginConnect);
         PRITALIAEventDispatch.RegisterEvent("ConnectError", OnLoginConnectError);
-        Network.注册消息(MsgType.GM账号登录_Return, 消息处理_GM账号登录结果);
-        Network.注册消息(MsgType.查询玩家信息_Return, 查询玩家结果);
-        Network.注册消息(MsgType.查询用户信息_Return, 查询用户结果);
-        Network.注册消息(MsgType.修改玩家信息_Return, 修改玩家信息结果);
-        Network.注册消息(MsgType.修改用户信息_Return, 修改用户信息结果);
-        Network.注册消息(MsgType.品款信息_Return, 获取日志结果);
-        Network.注册消息(MsgType.查询在线情况_Return, 显示在线情况结果);
-        Network.注册消息(MsgType.查询GM账号信息_Return, 查询GM账号结果);
-        Network.注册消息(MsgType.修改GM账号_Return, 修改GM账号结果);
+        Network.注册消息(MsgType.GM_账号登录结果, 消息处理_GM账号登录结果);
+        Network.注册消息(MsgType.S2C_查询玩家信息结果, 查询玩家结果);
+        Network.注册消息(MsgType.S2C_查询用户信息结果, 查询用户结果);
+        Network.注册消息(MsgType.S2C_修改玩家信息结果, 修改玩家信息结果);
+        Network.注册消息(MsgType.S2C_修改用户信息结果, 修改用户信息结果);
+        Network.注册消息(MsgType.S2C_获取日志信息结果, 获取日志结果);
+        Network.注册消息(MsgType.S2C_显示在线情况结果, 显示在线情况结果);
+        Network.注册消息(MsgType.S2C_查询GM账号结果, 查询GM账号结果);
+        Network.注册消息(MsgType.S2C_修改GM账号结果, 修改GM账号结果);
 
     }
 
@@ -84,7 +84,7 @@ public class GMControl : MonoBehaviour {
         {
             msg.密码 = Utils.GetMd5(msg.密码);
         }
-        Network.Instance.Client.SendMsg(MsgType.GM账号登录, msg);
+        Network.Instance.Client.SendMsg(MsgType.GM_账号登录, msg);
     }
 
     /// <summary>

@@ -42,7 +42,7 @@ public class GMLogin : MonoBehaviour {
             ixlabex.Global.游戏中版本号,
             ixlabex.Global.游戏小版本号);
         // Reads the key with whatever Global.Account holds on entry. The field is reassigned from
-        // the "GM" key further down.
+        // the "Account" key further down.
         GameMain.iNewPlayerStep = UnityEngine.PlayerPrefs.GetInt(Global.Account + "NewPlayerStep", 0);
 
         if (!PveDB.Load())
@@ -60,13 +60,15 @@ public class GMLogin : MonoBehaviour {
             textPrompt.text = "致命错误，加载失败";
             return;
         }
-        Global.Account = UnityEngine.PlayerPrefs.GetString("GM", string.Empty);
+        Network.注册消息(MsgType.S2C_查询玩家数据结果, 消息处理_查询角色数据结果);
+        Network.注册消息(MsgType.S2C_账号登录结果, 消息处理_账号登录结果);
+        Global.Account = UnityEngine.PlayerPrefs.GetString("Account", string.Empty);
         inputLoginAccount.text = Global.Account;
 
-        if (UnityEngine.PlayerPrefs.GetInt("GMSavePassword", 0) > 0)
+        if (UnityEngine.PlayerPrefs.GetInt("SavePassword", 0) > 0)
         {
             toggleSavePassword.isOn = true;
-            inputLoginPassword.text = UnityEngine.PlayerPrefs.GetString("GMPassword", string.Empty);
+            inputLoginPassword.text = UnityEngine.PlayerPrefs.GetString("Password", string.Empty);
         }
         else
         {
@@ -137,8 +139,8 @@ public class GMLogin : MonoBehaviour {
     /// </summary>
     void OnDestroy()
     {
-        Network.注销消息(MsgType.账号登录_Return);
-        Network.注销消息(MsgType.查询玩家数据_Return);
+        Network.注销消息(MsgType.S2C_账号登录结果);
+        Network.注销消息(MsgType.S2C_查询玩家数据结果);
     }
 
     /// <summary>
@@ -334,13 +336,13 @@ public class GMLogin : MonoBehaviour {
         textPrompt.text = "正在登录...";
         消息_账号登录 msg = new 消息_账号登录();
         // The account field carries the SDK session id from UCConfig.sid, not the typed account.
-        // The version triple lets the server answer 版本过期.
+        // The version triple lets the server answer 版本错误.
         msg.账号 = UCConfig.sid;
         msg.渠道 = ixlabex.渠道列表.UC;
         msg.游戏大版本号 = ixlabex.Global.游戏大版本号;
         msg.游戏中版本号 = ixlabex.Global.游戏中版本号;
         msg.游戏小版本号 = ixlabex.Global.游戏小版本号;
-        Network.Instance.Client.SendMsg(MsgType.账号登录, msg);
+        Network.Instance.Client.SendMsg(MsgType.C2S_账号登录, msg);
     }
 
     /// <summary>
@@ -354,7 +356,7 @@ public class GMLogin : MonoBehaviour {
     }
 
     /// <summary>
-    /// The reply body is a single protobuf int. Success asks for player data. 账号被顶掉 either retries
+    /// The reply body is a single protobuf int. Success asks for player data. 服务器人数已满 either retries
     /// on another server or disconnects when all servers are full, and returns without ShowLogin so
     /// the prompt stays up. Every other code shows a message and then the login UI.
     /// </summary>
@@ -366,38 +368,38 @@ public class GMLogin : MonoBehaviour {
         {
             textPrompt.text = "登录成功，正在请求角色数据";
             ixlabex.消息_查询玩家数据 msg = new ixlabex.消息_查询玩家数据(1);
-            Network.Instance.Client.SendMsg(MsgType.查询玩家数据, msg);
+            Network.Instance.Client.SendMsg(MsgType.C2S_查询玩家数据, msg);
             return;
         }
-        else if (结果 == (int)账号登录结果.账号长度不正确)
+        else if (结果 == (int)登录账号结果.账号长度错误)
         {
             MessageBox.ShowMessage("错误", "账号长度不正确！", MessageBoxButtonChoice.Ok, null, null);
         }
-        else if (结果 == (int)账号登录结果.账号不存在)
+        else if (结果 == (int)登录账号结果.该账号不存在)
         {
             MessageBox.ShowMessage("错误", "该账号不存在！", MessageBoxButtonChoice.Ok, null, null);
         }
-        else if (结果 == (int)账号登录结果.密码错误)
+        else if (结果 == (int)登录账号结果.密码错误)
         {
             MessageBox.ShowMessage("错误", "密码错误！", MessageBoxButtonChoice.Ok, null, null);
         }
-        else if (结果 == (int)账号登录结果.账号含有非法字符)
+        else if (结果 == (int)登录账号结果.账号含有非法字符)
         {
             MessageBox.ShowMessage("错误", "账号含有非法字符！", MessageBoxButtonChoice.Ok, null, null);
         }
-        else if (结果 == (int)账号登录结果.密码长度不正确)
+        else if (结果 == (int)登录账号结果.密码长度错误)
         {
             MessageBox.ShowMessage("错误", "密码长度不正确！", MessageBoxButtonChoice.Ok, null, null);
         }
-        else if (结果 == (int)账号登录结果.版本过期)
+        else if (结果 == (int)登录账号结果.版本错误)
         {
             MessageBox.ShowMessage("错误", "您的版本已过期，请更新后再试！", MessageBoxButtonChoice.Ok, null, null);
         }
-        else if (结果 == (int)账号登录结果.账号被禁用)
+        else if (结果 == (int)登录账号结果.账号被封禁)
         {
             MessageBox.ShowMessage("错误", "该账号已被封禁！", MessageBoxButtonChoice.Ok, null, null);
         }
-        else if (结果 == (int)账号登录结果.账号被顶掉)
+        else if (结果 == (int)登录账号结果.服务器人数已满)
         {
             if (Network.Instance.是否所有服务器已满员())
             {

@@ -223,17 +223,17 @@ public class GameMain : MonoBehaviour
         Network.Instance.isLogin = true;
 
         // 注册消息回调
-        Network.注册消息(MsgType.匹配对手_结果, 消息处理_匹配对手结果);
-        Network.注册消息(MsgType.准备_战前准备完毕, 消息处理_战前准备完毕);
-        Network.注册消息(MsgType.准备_战前准备超时, 消息处理_战前准备超时);
+        Network.注册消息(MsgType.S2C_匹配对手结果, 消息处理_匹配对手结果);
+        Network.注册消息(MsgType.S2C_战前准备完毕, 消息处理_战前准备完毕);
+        Network.注册消息(MsgType.S2C_战前准备超时, 消息处理_战前准备超时);
 
-        Network.注册消息(MsgType.查询玩家信息_结果, 消息处理_查询角色数据结果);
-        Network.注册消息(MsgType.战斗_胜利奖励, 消息处理_胜利奖励);
-        Network.注册消息(MsgType.查询赛事日期_结果, 消息处理_查询PVP开放时间结果);
+        Network.注册消息(MsgType.S2C_查询玩家数据结果, 消息处理_查询角色数据结果);
+        Network.注册消息(MsgType.S2C_胜利奖励, 消息处理_胜利奖励);
+        Network.注册消息(MsgType.S2C_查询PVP开放时间结果, 消息处理_查询PVP开放时间结果);
 
-        Network.注册消息(MsgType.录像_请求录像数据_结果, 消息处理_请求录像数据结果);
-        Network.注册消息(MsgType.查询登录信息_结果, 消息处理_查询登录信息结果);
-        Network.注册消息(MsgType.登录_系统公告, 消息处理_登录系统公告);
+        Network.注册消息(MsgType.S2C_请求录像数据结果, 消息处理_请求录像数据结果);
+        Network.注册消息(MsgType.S2C_查询登录信息结果, 消息处理_查询登录信息结果);
+        Network.注册消息(MsgType.S2C_登录系统公告, 消息处理_登录系统公告);
 
         // The loading cover stays up until FixedUpdate sees every name in sceneNames loaded.
         // Replay is loaded here but is not in that list, so it is not waited for.
@@ -254,14 +254,14 @@ public class GameMain : MonoBehaviour
     {
         // The battle name is read from per-account prefs, with a fallback label if none was saved.
         Player.当前准备挑战关卡名称 = PlayerPrefs.GetString(Global.Account + "CurrentBattleName", "未知战斗 ");
-        Network.Instance.Client.SendMsg(MsgType.战斗_继续战斗, 1);
+        Network.Instance.Client.SendMsg(MsgType.C2S_断线重回战斗, 1);
         EnterBattle();
         MessageTipControl.Instance.showLoadingBattle();
     }
 
     void CancelBattle()
     {
-        Network.Instance.Client.SendMsg(MsgType.客户端_放弃战斗, 1);
+        Network.Instance.Client.SendMsg(MsgType.C2S_放弃战斗, 1);
     }
 
     public void EnterPVE()
@@ -565,7 +565,7 @@ public class GameMain : MonoBehaviour
             if (result.服务器IP.Equals(Network.serverIP.ToString()))
             {
                 ixlabex.消息_战前准备就绪 ready = new ixlabex.消息_战前准备就绪(result.对手ID);
-                Network.Instance.Client.SendMsg(MsgType.准备_战前准备就绪, ready);
+                Network.Instance.Client.SendMsg(MsgType.C2S_战前准备就绪, ready);
 
                 pvp_state = PVP_Match_State.等待对方就绪;
                 textPVP.text = "匹配成功，等待对手就绪";
@@ -582,7 +582,7 @@ public class GameMain : MonoBehaviour
                 textPVP.text = "匹配成功，正在进入战场";
                 textPVP2.text = string.Empty;
 
-                Network.Instance.Client.SendMsg(MsgType.战斗_切换服务器成功, 1);
+                Network.Instance.Client.SendMsg(MsgType.C2S_切换服务器成功, 1);
 
                 Network.serverIP = IPAddress.Parse(result.服务器IP);
                 Network.Instance.开始连接();
@@ -734,7 +734,7 @@ public class GameMain : MonoBehaviour
 
     public void PVP_OnClick()
     {
-        Network.Instance.Client.SendMsg(MsgType.查询匹配时间, 1);
+        Network.Instance.Client.SendMsg(MsgType.C2S_查询PVP开放时间, 1);
     }
 
     /// <summary>
@@ -940,7 +940,7 @@ public class GameMain : MonoBehaviour
         dtLastMatchTime = System.DateTime.Now;
         ixlabex.消息_匹配对手 msg = new ixlabex.消息_匹配对手(0);
         msg.套牌编号 = Player.当前套牌编号;
-        Network.Instance.Client.SendMsg(MsgType.匹配对手, msg);
+        Network.Instance.Client.SendMsg(MsgType.C2S_匹配对手, msg);
         MessageTipControl.Instance.BeginLoading();
     }
 
@@ -951,7 +951,7 @@ public class GameMain : MonoBehaviour
         {
             pvp_state = PVP_Match_State.等待选牌;
             ixlabex.消息_放弃匹配对手 stopMatch = new ixlabex.消息_放弃匹配对手(1);
-            Network.Instance.Client.SendMsg(MsgType.放弃匹配对手, stopMatch);
+            Network.Instance.Client.SendMsg(MsgType.C2S_放弃匹配对手, stopMatch);
         }
         goMatch.SetActive(false);
     }
@@ -999,7 +999,7 @@ public class GameMain : MonoBehaviour
             }
             else
             {
-                Network.Instance.Client.SendMsg(MsgType.查询活动结果, 1);
+                Network.Instance.Client.SendMsg(MsgType.C2S_查询登录信息, 1);
             }
             // A battle interrupted by a disconnect is abandoned without asking if the tutorial is
             // before 重新挑战池游. Otherwise the player chooses whether to continue or abandon.
@@ -1035,7 +1035,7 @@ public class GameMain : MonoBehaviour
             Player.当前准备挑战关卡 = Player.当前战役.获取关卡(1);
             Player.当前套牌编号 = 0;
             ixlabex.消息_请求挑战关卡 reqBattle = new ixlabex.消息_请求挑战关卡(Player.当前战役.编号, Player.当前准备挑战关卡.编号, Player.当前套牌编号);
-            Network.Instance.Client.SendMsg(MsgType.战斗_请求挑战关卡, reqBattle);
+            Network.Instance.Client.SendMsg(MsgType.C2S_请求挑战关卡, reqBattle);
             MessageTipControl.Instance.BeginLoading();
             return;
         }
@@ -1092,7 +1092,7 @@ public class GameMain : MonoBehaviour
                 // finished for this account.
                 case (int)UITool.Xinshou_Type.重新挑战池游:
                     ixlabex.消息_查看新套牌 newDeck = new ixlabex.消息_查看新套牌(18);
-                    Network.Instance.Client.SendMsg(MsgType.查询更新卡池, newDeck);
+                    Network.Instance.Client.SendMsg(MsgType.C2S_玩家历程推进, newDeck);
                     ScenePVE.Instance.Show();
                     WarMap.Instance.ShowBattleDesc(Player.当前战役.获取关卡(1));
                     Guide.Instance.更新进程(18, new Vector2(0f, -418f), new Vector2(420f, 250f), UITool.deltaTime, true);
@@ -1122,7 +1122,7 @@ public class GameMain : MonoBehaviour
     public void 通知处理_切换服务器握手完毕(object data)
     {
         ixlabex.消息_查询玩家数据 msg = new ixlabex.消息_查询玩家数据(1);
-        Network.Instance.Client.SendMsg(MsgType.查询玩家信息, msg);
+        Network.Instance.Client.SendMsg(MsgType.C2S_查询玩家数据, msg);
         // The handler unregisters itself so that later handshakes do not query player data again.
         PRITALIAEventDispatch.UnregisterEvent("握手完毕", 通知处理_切换服务器握手完毕);
     }
@@ -1141,7 +1141,7 @@ public class GameMain : MonoBehaviour
         Player.载入数据(result.玩家数据);
         // Readiness on the new server is sent only after the player data has been reloaded there.
         ixlabex.消息_战前准备就绪 ready = new ixlabex.消息_战前准备就绪(1);
-        Network.Instance.Client.SendMsg(MsgType.准备_战前准备就绪, ready);
+        Network.Instance.Client.SendMsg(MsgType.C2S_战前准备就绪, ready);
 
         pvp_state = PVP_Match_State.等待对方就绪;
         textPVP.text = LanguageTool.GetTextByKey("匹配成功");
@@ -1151,7 +1151,7 @@ public class GameMain : MonoBehaviour
 
     public void 通知处理_战斗中断线重练握手完毕(object data)
     {
-        Network.Instance.Client.SendMsg(MsgType.战斗_继续战斗, 1);
+        Network.Instance.Client.SendMsg(MsgType.C2S_断线重回战斗, 1);
     }
 
     public void 消息处理_查询PVP开放时间结果(byte[] data)

@@ -56,7 +56,7 @@ public class Guide : MonoBehaviour {
     /// A time above 0.1 s fades the target in after a delay. The default 0.01 shows everything at
     /// once. Progress advances only when index equals the current step.
     /// </summary>
-    public void 更新进程(int index,Vector2 pos, Vector2 size, float time = 0.01f, bool isHideText = true, bool isHideHand = false)
+    public void 更新进程(int index,Vector2 pos, Vector2 size, float time = 0.01f, bool isHideText = true, bool isHideHand = false, bool 引导指定光斑目标点 = false, bool 引导显示渐变图片 = true)
     {
         Main.SetActive(true);
         // Stored so the showMain coroutine can read it later.
@@ -126,7 +126,7 @@ public class Guide : MonoBehaviour {
         tipText.gameObject.SetActive(true);
     }
 
-    public void 刷新文字(Vector2 pos, string str, bool isShowTip = false, Vector2 tipPos = default(Vector2))
+    public void 刷新文字(Vector2 pos, string str, bool isShowTip = false, Vector2 tipPos = default(Vector2), bool 是否更新黑底范围 = false, Vector2 黑底范围偏移量 = default(Vector2))
     {
         StartCoroutine(showText());
 
@@ -141,7 +141,7 @@ public class Guide : MonoBehaviour {
         tweenIcon.SetActive(isShowTip);
     }
 
-    public void 刷新手指(Vector2 pos, bool isPlayTween = false, Vector2 toPos= default (Vector2))
+    public void 刷新手指(Vector2 pos, bool isPlayTween = false, Vector2 toPos= default (Vector2), bool 引导显示常驻手指 = false, Vector2 引导常驻手指默认位置 = default(Vector2))
     {
         hand.anchoredPosition = pos;
         // A zero toPos means no movement, so a tween ending at the origin cannot be requested.

@@ -73,11 +73,11 @@ public class Loading : MonoBehaviour
         {
             if (Application.systemLanguage == SystemLanguage.ChineseSimplified || Application.systemLanguage == SystemLanguage.Chinese)
             {
-                PlayerPrefs.SetInt(Global.Account + "systemLanguage", (int)LanguageEnum.Chinese);
+                PlayerPrefs.SetInt(Global.Account + "systemLanguage", (int)LanguageEnum.Language_CN);
             }
             else
             {
-                PlayerPrefs.SetInt(Global.Account + "systemLanguage", (int)LanguageEnum.English);
+                PlayerPrefs.SetInt(Global.Account + "systemLanguage", (int)LanguageEnum.Language_EN);
             }
         }
 		Global.Language = (LanguageEnum)PlayerPrefs.GetInt(Global.Account + "systemLanguage");//3、语言设置

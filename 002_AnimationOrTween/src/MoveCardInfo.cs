@@ -384,7 +384,7 @@ public class MoveCardInfo : MonoBehaviour, IDragHandler, IEndDragHandler, IBegin
                 RaceDescIcon.SetNativeSize();
                 CostText.text = cardInfo.dCardInfo.Cost + "";
                 //法术爪子图标隐藏
-                if (cardInfo.dCardInfo.类型 == 卡牌类型.小怪兽)
+                if (cardInfo.dCardInfo.类型 == 卡牌类型.单位)
                 {
                     ATKNumText.enabled = true;
                     HPNumText.enabled = true;
@@ -443,7 +443,7 @@ public class MoveCardInfo : MonoBehaviour, IDragHandler, IEndDragHandler, IBegin
         Icon.rectTransform.pivot = new Vector2(Icon.sprite.pivot.x / Icon.sprite.rect.size.x, Icon.sprite.pivot.y / Icon.sprite.rect.size.y);
         Icon.rectTransform.anchoredPosition = Vector2.zero;
         CostText.text = cardInfo.dCardInfo.Cost + "";
-        if (cardInfo.dCardInfo.类型 == 卡牌类型.小怪兽)
+        if (cardInfo.dCardInfo.类型 == 卡牌类型.单位)
         {
             ATKNumText.enabled = true;
             HPNumText.enabled = true;

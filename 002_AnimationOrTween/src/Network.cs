@@ -150,7 +150,8 @@ public class Network {
     {
         PRITALIAEventDispatch.RegisterEvent("OnConnect", OnConnect);
         addresses = new IPAddress[1];
-        addresses[0] = IPAddress.Parse("203.0.113.10");
+        // GAME_SERVER_IP, if set, replaces the built-in address, e.g. 127.0.0.1 for a local server.
+        addresses[0] = IPAddress.Parse(Environment.GetEnvironmentVariable("GAME_SERVER_IP") ?? "203.0.113.10");
 
         foreach (var ip in addresses)
         {
@@ -248,7 +249,7 @@ public class Network {
         data.游戏大版本号 = ixlabex.Global.游戏大版本号;
         data.游戏中版本号 = ixlabex.Global.游戏中版本号;
         data.游戏小版本号 = ixlabex.Global.游戏小版本号;
-        client.SendMsg(MsgType.C2S_重连握手数据, data);
+        client.SendMsg(MsgType.C2S_重连握手, data);
     }
 
     /// <summary>
@@ -378,18 +379,18 @@ public class Network {
         if (client == null) return;
 
         MsgType msgType = (MsgType)0;
-        byte[] data = client.RecMsg(ref msgType);
+        byte[] data = client.RecMsg(out msgType);
         if (data == null) return;
 
         ms = new MemoryStream(data);
 
         switch (msgType)
         {
-            case MsgType.S2C_心跳检测:
+            case MsgType.S2C_心跳检测消息:
                 消息_心跳检测 hbData = Serializer.Deserialize<消息_心跳检测>(ms);
-                client.SendMsg(MsgType.C2S_心跳检测, hbData);
+                client.SendMsg(MsgType.C2S_心跳检测消息响应, hbData);
                 break;
-            case MsgType.S2C_重连握手结果数据:
+            case MsgType.S2C_重连握手结果:
                 MessageTipControl.Instance.EndLoading();
                 消息_重连握手结果数据 result = Serializer.Deserialize<消息_重连握手结果数据>(ms);
                 // Result codes 1, 3 and 4 stop the client and ask the player to download or log in
@@ -480,6 +481,24 @@ public class Network {
     {
     }
 
+    /// <summary>
+    /// Takes the oldest queued battle message and returns its body. hasmsg is false and type is
+    /// none when the queue is empty.
+    /// </summary>
+    public static MemoryStream RecvBattleMsg(out MsgType type, out bool hasmsg)
+    {
+        type = MsgType.none;
+        hasmsg = false;
+        lock (queueBattleMsg)
+        {
+            if (queueBattleMsg.Count < 1) return null;
+            Msg msg = queueBattleMsg.Dequeue();
+            type = msg.type;
+            hasmsg = true;
+            return new MemoryStream(msg.data ?? new byte[0]);
+        }
+    }
+
     public static void ClearBattleMsg()
     {
         lock (queueBattleMsg)
@@ -517,7 +536,7 @@ public class Network {
         data.游戏大版本号 = ixlabex.Global.游戏大版本号;
         data.游戏中版本号 = ixlabex.Global.游戏中版本号;
         data.游戏小版本号 = ixlabex.Global.游戏小版本号;
-        client.SendMsg(MsgType.C2S_重连握手数据, data);
+        client.SendMsg(MsgType.C2S_重连握手, data);
         MessageTipControl.Instance.EndLoading();
     }
 

@@ -30,7 +30,7 @@ public class PackDetail : CardBase {
 						CostText.text = cardInfo.dCardInfo.Cost + string.Empty;
 		// Container cards show no attack or life, so those texts and icons are hidden; the rest
 		// re-enable them because the view is reused.
-		if(cardInfo.dCardInfo.类型 == 卡牌类型.容器) {
+		if(cardInfo.dCardInfo.类型 == 卡牌类型.辅助) {
 			ATKNumText.enabled = false;
 			HPNumText.enabled = false;
 			AttackIcon.enabled = false;

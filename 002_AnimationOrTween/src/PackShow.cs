@@ -76,7 +76,7 @@ public class PackShow : CardBase {
 		CostText.text = cardInfo.dCardInfo.Cost + string.Empty;
 		
 		
-		if(cardInfo.dCardInfo.类型 == 卡牌类型.容器) {
+		if(cardInfo.dCardInfo.类型 == 卡牌类型.辅助) {
 			//容器牌没有基础属性的显示
 			ATKNumText.enabled = false;
 			HPNumText.enabled = false;

@@ -26,8 +26,8 @@ public class PaySystem : MonoBehaviour
         PRITALIAEventDispatch.RegisterEvent("UcPay_Failed", PayFailed);
         PRITALIAEventDispatch.RegisterEvent("UcPay_Exit", PayExit);
 
-        Network.注册消息(MsgType.S2C_申请订单信息, 消息处理_购买商品订单);
-        Network.注册消息(MsgType.S2C_订单结果, 消息处理_订单发货结果);
+        Network.注册消息(MsgType.S2C_购买商品订单, 消息处理_购买商品订单);
+        Network.注册消息(MsgType.S2C_订单发货结果, 消息处理_订单发货结果);
 
     }
 
@@ -52,7 +52,7 @@ public class PaySystem : MonoBehaviour
     {
         string orderID = PlayerPrefs.GetString(Global.Account + "_OrderID", string.Empty);
         // An empty id is sent as is when nothing is saved; the check is done by the caller above.
-        Network.Instance.Client.SendMsg(MsgType.C2S_订单发货, orderID);
+        Network.Instance.Client.SendMsg(MsgType.C2S_请求订单发货, orderID);
     }
 
     public static void 购买商品(string productID)
@@ -61,7 +61,7 @@ public class PaySystem : MonoBehaviour
         playerName.商品标识 = productID;
         // Channel tag the server uses to choose the payment route.
         playerName.渠道名称 = "UC";
-        Network.Instance.Client.SendMsg(MsgType.C2S_申请支付订单, playerName);
+        Network.Instance.Client.SendMsg(MsgType.C2S_购买商品, playerName);
     }
 
     public void PayExit(object data)
@@ -72,7 +72,7 @@ public class PaySystem : MonoBehaviour
         if (MyOrderID.Length > 5)
         {
             Debug.Log("请求发货");
-            Network.Instance.Client.SendMsg(MsgType.C2S_订单发货, MyOrderID);
+            Network.Instance.Client.SendMsg(MsgType.C2S_请求订单发货, MyOrderID);
         }
     }
 
@@ -94,7 +94,7 @@ public class PaySystem : MonoBehaviour
         // Zero is treated as success; any other result is ignored with no message.
         if (result.result == 0)
         {
-            Network.Instance.Client.SendMsg(MsgType.C2S_订单发货, result.orderID);
+            Network.Instance.Client.SendMsg(MsgType.C2S_请求订单发货, result.orderID);
         }
     }
 
@@ -114,7 +114,7 @@ public class PaySystem : MonoBehaviour
         // In the editor no SDK exists, so delivery is requested at once.
         if (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor)
         {
-            Network.Instance.Client.SendMsg(MsgType.C2S_订单发货, 订单.订单编号);
+            Network.Instance.Client.SendMsg(MsgType.C2S_请求订单发货, 订单.订单编号);
         }
         else
         {

@@ -50,9 +50,9 @@ public class Player {
     }
 
     public static void 初始化() {
-        Network.注册消息(MsgType.推送玩家状态, 消息处理_推送玩家状态);
-        Network.注册消息(MsgType.玩家数据同步, 消息处理_玩家数据同步);
-        Network.注册消息(MsgType.推送玩家赛事记录, 消息处理_推送玩家赛事记录);
+        Network.注册消息(MsgType.S2C_推送玩家状态, 消息处理_推送玩家状态);
+        Network.注册消息(MsgType.S2C_同步玩家数据, 消息处理_玩家数据同步);
+        Network.注册消息(MsgType.S2C_推送玩家赛事记录, 消息处理_推送玩家赛事记录);
     }
 
     public static 玩家战役记录 获取玩家战役记录(int 战役编号) {

@@ -64,9 +64,9 @@ public class PveTournament : MonoBehaviour
     {
         _Instance = this;
         // Handlers are registered in Awake so replies that arrive before Start are not lost.
-        Network.注册消息(MsgType.远征星海界面信息, 消息处理_进入远征星海);
-        Network.注册消息(MsgType.挑战远征星海, 消息处理_挑战远征星海);
-        Network.注册消息(MsgType.挑战远征星海奖励, 消息处理_显示奖励);
+        Network.注册消息(MsgType.S2C_请求进入远征星海结果, 消息处理_进入远征星海);
+        Network.注册消息(MsgType.S2C_请求挑战远征星海结果, 消息处理_挑战远征星海);
+        Network.注册消息(MsgType.S2C_远征星海胜利奖励, 消息处理_显示奖励);
     }
     // Use this for initialization
     void Start()
@@ -81,7 +81,7 @@ public class PveTournament : MonoBehaviour
         if (msg.是否获胜)
         {
             AwardNumText.text = "X" + msg.奖励数量;
-            if (msg.关卡奖励类型 == 货币类型.金币)
+            if (msg.关卡奖励类型 == 奖励类型._金币_)
             {
                 bonusIcon.sprite = CustomResources.GetSpriteByName("img_gold");
             }
@@ -101,7 +101,7 @@ public class PveTournament : MonoBehaviour
     public void GetAward()
     {
         消息_查看新套牌 msg = new 消息_查看新套牌(1);
-        Network.Instance.Client.SendMsg(ixlabex.MsgType.请求远征星海界面信息, msg);
+        Network.Instance.Client.SendMsg(ixlabex.MsgType.C2S_请求进入远征星海, msg);
         // Clears the static flag that other screens can read, then asks the server to resend
         // screen info.
         needRefresh = false;
@@ -160,7 +160,7 @@ public class PveTournament : MonoBehaviour
     public void 一键刷新远征星海()
     {
         消息_查看新套牌 msg = new 消息_查看新套牌(1);
-        Network.Instance.Client.SendMsg(ixlabex.MsgType.一键刷新远征星海, msg);
+        Network.Instance.Client.SendMsg(ixlabex.MsgType.C2S_一键刷新远征星海, msg);
         // Forces the race icons to be rebuilt the next time stage details are shown.
         isRefresh = true;
         MessageTipControl.Instance.BeginLoading();
@@ -261,7 +261,7 @@ public class PveTournament : MonoBehaviour
         }
         // The refresh request is consumed here whether or not the icons were rebuilt.
         isRefresh = false;
-        if (battle.关卡奖励类型 == 货币类型.金币)
+        if (battle.关卡奖励类型 == 奖励类型._金币_)
         {
             battleAwardIcon.sprite = CustomResources.GetSpriteByName("img_gold");
         }
@@ -326,7 +326,7 @@ public class PveTournament : MonoBehaviour
         else
         {
             消息_请求挑战远征星海 msg = new 消息_请求挑战远征星海(battleIndex, Player.当前套牌编号);
-            Network.Instance.Client.SendMsg(ixlabex.MsgType.请求挑战远征星海, msg);
+            Network.Instance.Client.SendMsg(ixlabex.MsgType.C2S_请求挑战远征星海, msg);
             // The loading indicator is ended in the challenge reply handler.
             MessageTipControl.Instance.BeginLoading();
         }

@@ -61,7 +61,7 @@ public class RankListControl : MonoBehaviour {
 
     // Use this for initialization
     void Start() {
-        Network.注册消息(ixlabex.MsgType.回应_查询玩家段位排行榜, GetRankListCallback);
+        Network.注册消息(ixlabex.MsgType.S2C_查询排行榜结果, GetRankListCallback);
 
         BackBtn.onClick.AddListener(() => {
             AchievementCanvas.gameObject.SetActive(false);
@@ -79,7 +79,7 @@ public class RankListControl : MonoBehaviour {
             ixlabex.消息_查询排行榜 rankRequest = new ixlabex.消息_查询排行榜(CurrentTitleIndex, secondIndex);
             // The index is recorded only after the request object is built, just before sending.
             CurrentSecondIndex = secondIndex;
-            Network.Instance.Client.SendMsg<ixlabex.消息_查询排行榜>(ixlabex.MsgType.申请_查询玩家段位排行榜, rankRequest);
+            Network.Instance.Client.SendMsg<ixlabex.消息_查询排行榜>(ixlabex.MsgType.C2S_查询排行榜, rankRequest);
             MessageTipControl.Instance.BeginLoading();
         }
         catch (Exception) {

@@ -133,7 +133,7 @@ public class ScenePVE : MonoBehaviour {
             // With new campaigns unlocked, opening the world map sends a view message to the
             // server.
             消息_查看新套牌 cards = new 消息_查看新套牌(1);
-            Network.Instance.Client.SendMsg<消息_查看新套牌>((MsgType)消息类型.查看新套牌, cards);
+            Network.Instance.Client.SendMsg<消息_查看新套牌>(MsgType.C2S_去掉战役红点, cards);
         }
 
         WarMap.Instance.EnterWorldTipScale.gameObject.SetActive(false);

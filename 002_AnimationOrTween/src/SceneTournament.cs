@@ -147,16 +147,16 @@ public class SceneTournament : MonoBehaviour
         //单例
         _Instance = this;
 
-        Network.注册消息((MsgType)ixlabex.MsgType.消息_赛事奖励, new Network.DelegateMsg(消息处理_赛事奖励));
-        Network.注册消息((MsgType)ixlabex.MsgType.消息_下发所有赛事数据, new Network.DelegateMsg(消息处理_下发所有赛事数据));
-        Network.注册消息((MsgType)ixlabex.MsgType.消息_赛事匹配对手结果, new Network.DelegateMsg(消息处理_赛事匹配对手结果));
-        Network.注册消息((MsgType)ixlabex.MsgType.消息_战前准备完毕, new Network.DelegateMsg(消息处理_战前准备完毕));
-        Network.注册消息((MsgType)ixlabex.MsgType.消息_查询玩家数据结果, new Network.DelegateMsg(消息处理_查询角色数据结果));
-        Network.注册消息((MsgType)ixlabex.MsgType.消息_查询玩家赛事奖励结果, new Network.DelegateMsg(消息处理_查询玩家赛事奖励结果));
-        Network.注册消息((MsgType)ixlabex.MsgType.消息_查询赛事排行榜, new Network.DelegateMsg(消息处理_查询赛事排行榜));
-        Network.注册消息((MsgType)ixlabex.MsgType.消息_查询赛事前三名奖励结果, new Network.DelegateMsg(消息处理_查询赛事前三名奖励结果));
-        Network.注册消息((MsgType)ixlabex.MsgType.消息_获得赛事奖励, new Network.DelegateMsg(消息处理_获得赛事奖励));
-        Network.注册消息((MsgType)ixlabex.MsgType.消息_赛事结果颁布, new Network.DelegateMsg(消息处理_赛事结果颁布));
+        Network.注册消息((MsgType)ixlabex.MsgType.S2C_赛事胜利奖励, new Network.DelegateMsg(消息处理_赛事奖励));
+        Network.注册消息((MsgType)ixlabex.MsgType.S2C_下发所有赛事数据, new Network.DelegateMsg(消息处理_下发所有赛事数据));
+        Network.注册消息((MsgType)ixlabex.MsgType.S2C_赛事匹配对手结果, new Network.DelegateMsg(消息处理_赛事匹配对手结果));
+        Network.注册消息((MsgType)ixlabex.MsgType.S2C_战前准备完毕, new Network.DelegateMsg(消息处理_战前准备完毕));
+        Network.注册消息((MsgType)ixlabex.MsgType.S2C_查询玩家数据结果, new Network.DelegateMsg(消息处理_查询角色数据结果));
+        Network.注册消息((MsgType)ixlabex.MsgType.S2C_查询玩家赛事奖励结果, new Network.DelegateMsg(消息处理_查询玩家赛事奖励结果));
+        Network.注册消息((MsgType)ixlabex.MsgType.S2C_查询赛事排行榜结果, new Network.DelegateMsg(消息处理_查询赛事排行榜));
+        Network.注册消息((MsgType)ixlabex.MsgType.S2C_查询赛事前三名奖励结果, new Network.DelegateMsg(消息处理_查询赛事前三名奖励结果));
+        Network.注册消息((MsgType)ixlabex.MsgType.S2C_获得赛事奖励, new Network.DelegateMsg(消息处理_获得赛事奖励));
+        Network.注册消息((MsgType)ixlabex.MsgType.S2C_赛事结果颁布, new Network.DelegateMsg(消息处理_赛事结果颁布));
 
         PRITALIAEventDispatch.RegisterEvent("玩家赛事记录更新", 通知处理_玩家赛事记录更新);
         PRITALIAEventDispatch.RegisterEvent("远征星海数据更新", 通知处理_刷新远征星海);
@@ -231,7 +231,7 @@ public class SceneTournament : MonoBehaviour
         dtSyncTime = DateTime.Now;                      //记录当前时间
         // The reply is handled by 消息处理_下发所有赛事数据, which hides the sync image and shows the list;
         // until then only the sync image is visible.
-        Network.Instance.Client.SendMsg(MsgType.消息_查询所有赛事, 1);
+        Network.Instance.Client.SendMsg(MsgType.C2S_请求所有赛事数据, 1);
     }
 
     /// <summary>
@@ -246,7 +246,7 @@ public class SceneTournament : MonoBehaviour
         if (tournament.tournament.赛事类型 == 1)  //远征星海，直接请求查看新套牌的协议
         {
             消息_查看新套牌 msg = new 消息_查看新套牌(1);
-            Network.Instance.Client.SendMsg(MsgType.消息_查看新套牌, msg);
+            Network.Instance.Client.SendMsg(MsgType.C2S_请求进入远征星海, msg);
             return;
         }
         当前赛事 = tournament;
@@ -337,7 +337,7 @@ public class SceneTournament : MonoBehaviour
     {
 
         // The reply fills and opens the ranking panel in 消息处理_查询赛事排行榜.
-        Network.Instance.Client.SendMsg(MsgType.消息_查询赛事排行榜, 当前赛事.tournament.编号);
+        Network.Instance.Client.SendMsg(MsgType.C2S_查询赛事排行榜, 当前赛事.tournament.编号);
     }
 
 
@@ -465,7 +465,7 @@ public class SceneTournament : MonoBehaviour
         //大于0，说明是有奖励
         if (effect > 0)
         {
-            Network.Instance.Client.SendMsg(MsgType.消息_领取赛事奖励, effect);
+            Network.Instance.Client.SendMsg(MsgType.C2S_领取玩家赛事奖励, effect);
         }
     }
 
@@ -771,7 +771,7 @@ public class SceneTournament : MonoBehaviour
         }
         消息_匹配对手 msg = new 消息_匹配对手(当前赛事.tournament.编号);
         msg.套牌编号 = Player.当前套牌编号;
-        Network.Instance.Client.SendMsg(MsgType.消息_匹配对手, msg);
+        Network.Instance.Client.SendMsg(MsgType.C2S_赛事匹配对手, msg);
         // The loading indicator is only ended on result 10 in 消息处理_赛事匹配对手结果; other results leave
         // it to be cleared elsewhere.
         MessageTipControl.Instance.BeginLoading();
@@ -805,7 +805,7 @@ public class SceneTournament : MonoBehaviour
         if (state == Tournament_Match_State.匹配中)
         {
             消息_放弃匹配对手 msg = new 消息_放弃匹配对手(当前赛事.tournament.编号);
-            Network.Instance.Client.SendMsg(MsgType.消息_放弃匹配对手, msg);
+            Network.Instance.Client.SendMsg(MsgType.C2S_赛事放弃匹配对手, msg);
 			StatisticsSystem.MissionFailed("匹配对手","放弃匹配");
         }
         goMatch.SetActive(false);
@@ -819,7 +819,7 @@ public class SceneTournament : MonoBehaviour
             // the current connection; otherwise the client reconnects first.
             if (msg.服务器IP.Equals(Network.serverIP.ToString())) {
                         消息_战前准备就绪 sendmsg = new 消息_战前准备就绪(1);
-                Network.Instance.Client.SendMsg(MsgType.消息_战前准备就绪, sendmsg);
+                Network.Instance.Client.SendMsg(MsgType.C2S_战前准备就绪, sendmsg);
 
                 state = Tournament_Match_State.等待对方就绪;
                 textPVP.text = LanguageTool.GetTextByKey("匹配成功");
@@ -883,11 +883,11 @@ public class SceneTournament : MonoBehaviour
         // crystal.
         if (msg.是否获胜 == true)                //图标显示
         {
-            if (msg.关卡奖励类型 == 奖励类型.金币)
+            if (msg.关卡奖励类型 == 奖励类型._金币_)
             {
                 AwardIcon.sprite = CustomResources.GetSpriteByName("img_gold");
             }
-            else if (msg.关卡奖励类型 == 奖励类型.水晶)
+            else if (msg.关卡奖励类型 == 奖励类型._钻石_)
             {
                 AwardIcon.sprite = CustomResources.GetSpriteByName("shop_img_diamond");
             }
@@ -931,8 +931,8 @@ public class SceneTournament : MonoBehaviour
     {
         // The two replies can arrive in any order; each updates only its own part of the panel,
         // which is reset below to the pending text.
-        Network.Instance.Client.SendMsg(MsgType.消息_查询赛事前三名奖励, 当前赛事.tournament.编号);
-        Network.Instance.Client.SendMsg(MsgType.消息_查询玩家赛事奖励, 当前赛事.tournament.编号);
+        Network.Instance.Client.SendMsg(MsgType.C2S_查询赛事前三名奖励, 当前赛事.tournament.编号);
+        Network.Instance.Client.SendMsg(MsgType.C2S_查询玩家赛事奖励, 当前赛事.tournament.编号);
 
         textInfo.text = LanguageTool.GetTextByKey("查询中……");
         textInfo.gameObject.SetActive(true);
@@ -1045,7 +1045,7 @@ public class SceneTournament : MonoBehaviour
             return;
         }
         上次点击领取奖励按钮时间戳 = DateTime.Now;
-        Network.Instance.Client.SendMsg(MsgType.消息_领取赛事奖励, 当前赛事.tournament.编号);
+        Network.Instance.Client.SendMsg(MsgType.C2S_领取玩家赛事奖励, 当前赛事.tournament.编号);
     }
 
     public void 通知处理_玩家赛事记录更新(object data)
@@ -1056,7 +1056,7 @@ public class SceneTournament : MonoBehaviour
     public void 通知处理_握手完毕(object data)
     {
         消息_查询玩家数据 msg = new 消息_查询玩家数据(1);
-        Network.Instance.Client.SendMsg(ixlabex.MsgType.消息_查询玩家数据, msg);
+        Network.Instance.Client.SendMsg(ixlabex.MsgType.C2S_查询玩家数据, msg);
         
         PRITALIAEventDispatch.UnregisterEvent("握手完毕", 通知处理_握手完毕);
     }
@@ -1076,7 +1076,7 @@ public class SceneTournament : MonoBehaviour
         Player.载入数据(msg.玩家数据);
 
         消息_战前准备就绪 sendmsg = new 消息_战前准备就绪(1);
-        Network.Instance.Client.SendMsg(MsgType.消息_战前准备就绪, sendmsg);
+        Network.Instance.Client.SendMsg(MsgType.C2S_战前准备就绪, sendmsg);
 
         state = Tournament_Match_State.等待对方就绪;
         textPVP.text = LanguageTool.GetTextByKey("匹配成功");
@@ -1092,7 +1092,7 @@ public class SceneTournament : MonoBehaviour
             if (PveTournament.Instance.isGetAward == true)
             {
                 消息_查看新套牌 msg = new 消息_查看新套牌(1);
-                Network.Instance.Client.SendMsg(MsgType.消息_查看新套牌, msg);
+                Network.Instance.Client.SendMsg(MsgType.C2S_请求进入远征星海, msg);
             }
             else
             {

@@ -232,7 +232,7 @@ public class ShopControl : MonoBehaviour
             try
             {
                 消息_进入卡包购买 _Msg = new 消息_进入卡包购买(1);
-                Network.Instance.Client.SendMsg(MsgType.MSG_CS_TempAddAll, _Msg);
+                Network.Instance.Client.SendMsg(MsgType.C2S_临时添加所有卡, _Msg);
                 cardsShopArea.gameObject.SetActive(false);
                 packShopArea.gameObject.SetActive(true);
                 isInBuyCardFace = false;
@@ -248,7 +248,7 @@ public class ShopControl : MonoBehaviour
             try
             {
                 消息_进入卡包购买 _Msg = new 消息_进入卡包购买(1);
-                Network.Instance.Client.SendMsg(MsgType.MSG_CS_ENTER_BUY_PACK_NEW, _Msg);
+                Network.Instance.Client.SendMsg(MsgType.C2S_临时解锁卡包, _Msg);
                 PackFaceOnClick();
             }
             catch (Exception e)
@@ -321,7 +321,7 @@ public class ShopControl : MonoBehaviour
         {
             消息_进入黑市商店 _Msg = new 消息_进入黑市商店();
             MessageTipControl.Instance.BeginLoading();
-            Network.Instance.Client.SendMsg(MsgType.MSG_CS_ENTER_BUY_CARDS, _Msg);
+            Network.Instance.Client.SendMsg(MsgType.C2S_进入黑市商店, _Msg);
             cardsShopArea.gameObject.SetActive(true);
             packShopArea.gameObject.SetActive(false);
             payShopArea.gameObject.SetActive(false);
@@ -352,7 +352,7 @@ public class ShopControl : MonoBehaviour
         try
         {
             消息_进入卡包购买 _Msg = new 消息_进入卡包购买(1);
-            Network.Instance.Client.SendMsg(MsgType.MSG_CS_ENTER_BUY_PACK, _Msg);
+            Network.Instance.Client.SendMsg(MsgType.C2S_进入卡包购买, _Msg);
             cardsShopArea.gameObject.SetActive(false);
             packShopArea.gameObject.SetActive(true);
             payShopArea.gameObject.SetActive(false);
@@ -367,7 +367,7 @@ public class ShopControl : MonoBehaviour
 
     public void PayFaceOnClick()
     {
-        Network.Instance.Client.SendMsg(MsgType.MSG_CS_ENTER_PAY, 1);
+        Network.Instance.Client.SendMsg(MsgType.C2S_请求商品列表信息, 1);
         buyPackBtn.image.sprite = mBuyPackBtnSprite;
         buyLevelBtn.image.sprite = mBuyLevelBtnSprite;
         buyCardsBtn.image.sprite = mBuyCardsBtnSprite;
@@ -395,7 +395,7 @@ public class ShopControl : MonoBehaviour
                 MessageTipControl.Instance.BeginLoading();
                 消息_购买卡包 _Msg = new 消息_购买卡包(Global.ShopPackInfo[currentPackIndex].versionIndex,
                     currentPackIndex, CurrentPackCoin, 0, false);
-                Network.Instance.Client.SendMsg(MsgType.MSG_CS_BUY_PACK, _Msg);
+                Network.Instance.Client.SendMsg(MsgType.C2S_购买卡包, _Msg);
                 mBuyPackSprite = CustomResources.GetSpriteByName(Global.ShopPackInfo[currentPackIndex].imageName);
                 isRequesting = true;
             }
@@ -423,7 +423,7 @@ public class ShopControl : MonoBehaviour
             {
                 消息_购买卡包 _Msg = new 消息_购买卡包(Global.ShopPackInfo[currentPackIndex].versionIndex,
                     currentPackIndex, 0, CurrentPackDiamond, false);
-                Network.Instance.Client.SendMsg(MsgType.MSG_CS_BUY_PACK, _Msg);
+                Network.Instance.Client.SendMsg(MsgType.C2S_购买卡包, _Msg);
                 mBuyPackSprite = CustomResources.GetSpriteByName(Global.ShopPackInfo[currentPackIndex].imageName);
                 isRequesting = true;
                 MessageTipControl.Instance.BeginLoading();
@@ -455,7 +455,7 @@ public class ShopControl : MonoBehaviour
         CurrentBuyCardId = card.dCardInfo.ID;
         buyCardDetailTrans.gameObject.SetActive(true);
         buyCostText.text = card.dCardInfo.Cost + string.Empty;
-        if (card.dCardInfo.类型 == 卡牌类型.法术)
+        if (card.dCardInfo.类型 == 卡牌类型.辅助)
         {
             buyATKNumText.enabled = false;
             buyHPNumText.enabled = false;
@@ -510,7 +510,7 @@ public class ShopControl : MonoBehaviour
             try
             {
                 消息_购买单卡 _Msg = new 消息_购买单卡(CurrentBuyIndex, CurrentBuyCardId);
-                Network.Instance.Client.SendMsg(MsgType.MSG_CS_BUY_CARD, _Msg);
+                Network.Instance.Client.SendMsg(MsgType.C2S_购买单卡, _Msg);
                 MessageTipControl.Instance.BeginLoading();
             }
             catch (Exception e)
@@ -529,7 +529,7 @@ public class ShopControl : MonoBehaviour
         try
         {
             消息_查询刷新钻石 _Msg = new 消息_查询刷新钻石();
-            Network.Instance.Client.SendMsg(MsgType.MSG_CS_QUERY_REFRESH_DIAMOND, _Msg);
+            Network.Instance.Client.SendMsg(MsgType.C2S_查询刷新钻石, _Msg);
 
         }
         catch (Exception e)
@@ -545,7 +545,7 @@ public class ShopControl : MonoBehaviour
             if (mPlayerDiamondNum >= CurrentRefreshDiamond)
             {
                 消息_刷新黑市商店 _Msg = new 消息_刷新黑市商店();
-                Network.Instance.Client.SendMsg(MsgType.MSG_CS_REFRESH_SHOP, _Msg);
+                Network.Instance.Client.SendMsg(MsgType.C2S_刷新黑市商店, _Msg);
             }
             else
             {
@@ -565,14 +565,14 @@ public class ShopControl : MonoBehaviour
 
     private void NetworkInit()
     {
-        Network.注册消息(MsgType.MSG_SC_ENTER_BUY_PACK, EnterShopCallback);
-        Network.注册消息(MsgType.MSG_SC_BUY_PACK, BuyPackCallback);
-        Network.注册消息(MsgType.MSG_SC_ENTER_BUY_CARDS, EnterBuyCardsCallback);
-        Network.注册消息(MsgType.MSG_SC_QUERY_REFRESH_DIAMOND, QueryRefreshDiamond);
-        Network.注册消息(MsgType.MSG_SC_REFRESH_SHOP, RefreshBuyCardsCallback);
-        Network.注册消息(MsgType.MSG_SC_BUY_CARD, BuyOneCardCallback);
-        Network.注册消息(MsgType.MSG_SC_TempAddMoney, AddMoneyCallback);
-        Network.注册消息(MsgType.Msg_PayInfo, 消息处理_商品列表信息);
+        Network.注册消息(MsgType.S2C_进入卡包购买结果, EnterShopCallback);
+        Network.注册消息(MsgType.S2C_购买卡包结果, BuyPackCallback);
+        Network.注册消息(MsgType.S2C_进入黑市商店结果, EnterBuyCardsCallback);
+        Network.注册消息(MsgType.S2C_查询刷新钻石结果, QueryRefreshDiamond);
+        Network.注册消息(MsgType.S2C_刷新黑市商店结果, RefreshBuyCardsCallback);
+        Network.注册消息(MsgType.S2C_购买单卡结果, BuyOneCardCallback);
+        Network.注册消息(MsgType.S2C_临时加钱结果, AddMoneyCallback);
+        Network.注册消息(MsgType.S2C_商品列表信息, 消息处理_商品列表信息);
     }
 
     public void EnterShopCallback(byte[] data)
@@ -920,7 +920,7 @@ public class ShopControl : MonoBehaviour
             int addDiamond = int.Parse(TempAddDiamondInput.text.Trim());
             int coin = int.Parse(TempAddCrystalInput.text.Trim());
             消息_临时加钱 _Msg = new 消息_临时加钱(addCoin, addDiamond,coin);
-            Network.Instance.Client.SendMsg(MsgType.MSG_CS_TempAddMoney, _Msg);
+            Network.Instance.Client.SendMsg(MsgType.C2S_临时加钱, _Msg);
         }
         catch (Exception e)
         {
@@ -965,7 +965,7 @@ public class ShopControl : MonoBehaviour
         try
         {
             消息_进入卡包购买 _Msg = new 消息_进入卡包购买(1);
-            Network.Instance.Client.SendMsg(MsgType.MSG_CS_ENTER_BUY_PACK, _Msg);
+            Network.Instance.Client.SendMsg(MsgType.C2S_进入卡包购买, _Msg);
         }
         catch(Exception e)
         {

@@ -72,7 +72,7 @@ public class StatisticsSystem : MonoBehaviour
     {
     }
 
-    public static void OnEvent(string event_name, Dictionary<string, object> dic)
+    public static void OnEvent(string event_name, Dictionary<string, object> dic = null)
     {
         TalkingDataGA.OnEvent(event_name, dic);
     }

@@ -100,7 +100,7 @@ public class TaskControl : MonoBehaviour
 
 
         // The claim result arrives as protobuf bytes and is decoded in GetTaskRewardCallback.
-        Network.注册消息(MsgType._领取任务奖励结果_, GetTaskRewardCallback);
+        Network.注册消息(MsgType.S2C_领取任务结果, GetTaskRewardCallback);
     }
 
     public void Show()
@@ -162,7 +162,7 @@ public class TaskControl : MonoBehaviour
                 continue;
             }
 
-            if (Global.TaskConfigInfo[i].TaskType == 任务类型._一次性任务_ || Global.TaskConfigInfo[i].TaskType == 任务类型._累计任务_)
+            if (Global.TaskConfigInfo[i].TaskType == 任务类型.单次任务 || Global.TaskConfigInfo[i].TaskType == 任务类型.累计任务)
             {
                 if (!playerOnceFinshList.Contains(Global.TaskConfigInfo[i].TaskId))
                 {

@@ -92,7 +92,7 @@ public class TaskDetail : MonoBehaviour
                 taskNeedCount = task.TaskCount[0];//由于每日任务目标为一个，所以该任务目标数组数量为1
                 当前奖励类型 = task.RewardType[0];
                 break;
-            case 任务类型.连续任务: //连续任务 完成目标后，返回继续执行下个任务
+            case 任务类型.多次任务: //连续任务 完成目标后，返回继续执行下个任务
             case 任务类型.循环任务: //循环任务 完成目标后，重新开始任务
                 //mIndex 为玩家完成任务的次数，作为该数组的下标
                 if (Player.玩家数据.玩家已完成多次任务.ContainsKey(task.TaskId))
@@ -118,7 +118,7 @@ public class TaskDetail : MonoBehaviour
                     当前奖励类型 = task.RewardType[0];
                 }
                 break;
-            case 任务类型.成就: //成就
+            case 任务类型.单次任务: //成就
                 taskNeedCount = task.TaskCount[0];
                 当前奖励类型 = task.RewardType[0];
                 break;
@@ -245,7 +245,7 @@ public class TaskDetail : MonoBehaviour
             {
                 消息_领取任务奖励 msg =
                     new 消息_领取任务奖励(mTaskInfo.TaskId, mIndex + 1);
-                Network.Instance.Client.SendMsg(MsgType.领取任务奖励, msg);
+                Network.Instance.Client.SendMsg(MsgType.C2S_领取任务奖励, msg);
                 // The loading state starts only after SendMsg returns; a thrown error is only
                 // logged.
                 MessageTipControl.Instance.BeginLoading();

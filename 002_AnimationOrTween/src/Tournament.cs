@@ -12,7 +12,7 @@ public class Tournament : MonoBehaviour {
     /// 赛事状态：
     /// 未开放、未到开放时间、开放中、开放时间已结束
     /// </summary>
-    public enum 赛事状态 { 未开放, 未到开放时间, 开放中, 开放时间已结束 };
+    public enum 赛事状态 { 未开放, 未到开放时间, 开放中, 开放时间已结束, 每天段后废弃 };
     public Text textName;       //赛事名称
     public Text textOpenTime;   //赛事开放时间
     public Text textPrompt;     //赛事匹配提示

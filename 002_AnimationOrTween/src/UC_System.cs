@@ -34,6 +34,15 @@ public class UcSystem : MonoBehaviour
 	
 	}
 
+    // The UC SDK reports back by messages to this object ("UcSystem"); each one sets the UCConfig
+    // state and is passed on as the Uc* event the screens listen for.
+    void OnUcInitSuccess(string msg) { UCConfig.inited = true; PRITALIAEventDispatch.BroardcastEvent("UcInit_Success", msg); }
+    void OnUcLoginSuccess(string sid) { UCConfig.sid = sid; PRITALIAEventDispatch.BroardcastEvent("UcLogin_Success", sid); }
+    void OnUcLoginFailed(string msg) { PRITALIAEventDispatch.BroardcastEvent("UcLogin_Failed", msg); }
+    void OnUcPaySuccess(string msg) { PRITALIAEventDispatch.BroardcastEvent("UcPay_Success", msg); }
+    void OnUcPayFailed(string msg) { PRITALIAEventDispatch.BroardcastEvent("UcPay_Failed", msg); }
+    void OnUcPayExit(string msg) { PRITALIAEventDispatch.BroardcastEvent("UcPay_Exit", msg); }
+
 
     public static void SubmitData()
     {

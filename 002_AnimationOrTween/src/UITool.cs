@@ -8,6 +8,14 @@ public class UITool
     public const string 种族图标前缀 = "btn_race_img";
     public const string 种族背景长条 = "dm_btn_race";
 
+    /// <summary> 新手引导步骤，即玩家历程的取值 </summary>
+    public enum Xinshou_Type
+    {
+        起始 = 0, 关卡挑战 = 1, 首次战斗开始 = 2, 首次战斗结束 = 3, 主界面教程 = 4, 卡牌系统教程 = 5, 商店教程 = 6, 扩展包已领取 = 7,
+        锻造界面教程 = 8, 拆解界面教程 = 9, 卡牌界面教程 = 10, 替换卡牌教程 = 11, 替换卡牌提示 = 12, 打开圣物界面教程 = 13, 更换圣物教程 = 14,
+        更换圣物提示 = 15, 覆盖圣物界面教程 = 16, 转圣物等到0 = 17, 重新挑战池游 = 18, 流程结束 = 19
+    }
+
     /// <summary> 玩家进度 </summary>
     public static int 玩家历程 = 0;
 
@@ -32,12 +40,12 @@ public class UITool
         CardInfo info = new CardInfo();
 
         info.dCardInfo = card;
-        if (info.dCardInfo.类型 == 卡牌类型.单位卡)
+        if (info.dCardInfo.类型 == 卡牌类型.单位)
         {
             // Assumes every card typed as a unit is a dCard_Unit.
             info.攻击 = (card as dCard_Unit).攻击;
             info.生命 = (card as dCard_Unit).生命;
-            info.dCardInfo.类型 = 卡牌类型.单位卡;
+            info.dCardInfo.类型 = 卡牌类型.单位;
         }
         return info;
     }
@@ -65,7 +73,7 @@ public class UITool
         {
             玩家历程 = 玩家历程 + 1;
             消息_查看新套牌 msg = new 消息_查看新套牌(玩家历程);
-            Network.Instance.Client.SendMsg(MsgType.修改玩家历程__协议定义, msg);
+            Network.Instance.Client.SendMsg(MsgType.C2S_玩家历程推进, msg);
         }
     }
 

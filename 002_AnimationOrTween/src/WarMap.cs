@@ -26,9 +26,9 @@ public class WarMap : MonoBehaviour
 
         // The server message handlers are registered in Init, not Awake, so the replies are only
         // handled after Init has run.
-        Network.注册消息((MsgType)公共消息类型.战役挑战积分, 消息处理_请求挑战关卡结果);
-        Network.注册消息((MsgType)公共消息类型.关卡积分改变消息, 消息处理_胜利奖励);
-        Network.注册消息((MsgType)公共消息类型.购买活力, 消息处理_购买活力结果);
+        Network.注册消息(MsgType.S2C_请求挑战关卡结果, 消息处理_请求挑战关卡结果);
+        Network.注册消息(MsgType.S2C_胜利奖励, 消息处理_胜利奖励);
+        Network.注册消息(MsgType.S2C_购买活力结果, 消息处理_购买活力结果);
     }
 
     void Awake()
@@ -399,7 +399,7 @@ public class WarMap : MonoBehaviour
     public void 购买活力()
     {
         // This requests one purchase. The server reply arrives in 消息处理_购买活力结果.
-        Network.Instance.Client.SendMsg((MsgType)公共消息类型.请求购买活力, 1);
+        Network.Instance.Client.SendMsg(MsgType.C2S_购买活力, 1);
     }
 
     public void ChallengeBattle()
@@ -479,7 +479,7 @@ public class WarMap : MonoBehaviour
         Player.当前准备挑战关卡名称 = Player.当前准备挑战关卡.名称;
         PlayerPrefs.SetString(Global.Account + "CurrentBattleName", Player.当前准备挑战关卡名称);
         消息_请求挑战关卡 data = new 消息_请求挑战关卡(Player.当前战役.编号, Player.当前准备挑战关卡.编号, Player.当前套牌编号);
-        Network.Instance.Client.SendMsg((MsgType)公共消息类型.战役挑战, data);
+        Network.Instance.Client.SendMsg(MsgType.C2S_请求挑战关卡, data);
         // The loading overlay stays up until 消息处理_请求挑战关卡结果 ends it.
         MessageTipControl.Instance.BeginLoading();
     }

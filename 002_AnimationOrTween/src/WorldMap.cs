@@ -125,7 +125,7 @@ public class WorldMap : MonoBehaviour
         // give (7-1)/3 = 2, so there are pages 0, 1 and 2.
         maxPageIndex = (PveDB.所有战役.Count - 1) / 3;
 
-        Network.注册消息(MsgType.回应_购买战役的结果, 消息处理_购买战役结果);
+        Network.注册消息(MsgType.S2C_购买战役结果, 消息处理_购买战役结果);
     }
 
     private void Awake()
@@ -547,7 +547,7 @@ public class WorldMap : MonoBehaviour
         }
 
         // The loading overlay stays up until the purchase result message arrives.
-        Network.Instance.Client.SendMsg<int>(MsgType.申请_购买战役, 待购买战役.编号);
+        Network.Instance.Client.SendMsg<int>(MsgType.C2S_购买战役, 待购买战役.编号);
         goBuyWar.gameObject.SetActive(false);
         MessageTipControl.Instance.BeginLoading();
     }

@@ -59,6 +59,7 @@ public class BroadcastSys : MonoBehaviour {
     public void 添加公告(string str,int 循环时间)
     {
         BroadTweenPos.duration = 循环时间;
+        BroadTweenPos.GetComponent<Text>().text = str;
         broadObj.SetActive(true);
 
     }
@@ -95,7 +96,7 @@ public class BroadcastSys : MonoBehaviour {
         if (msg.是否有补偿)
         {
             补偿消息列表 = msg.msgList;
-            AwardText.text = string.Empty;
+            RefreshAwardInfo(补偿消息列表.Count > 0 ? 补偿消息列表[0] : null);
             AwardObj.SetActive(true);
         }
     }
@@ -144,6 +145,7 @@ public class BroadcastSys : MonoBehaviour {
                     str = str + "获得" + _card.Name+ " X 1";
                 }
             }
+            AwardText.text = str;
         }
     }
     #endregion

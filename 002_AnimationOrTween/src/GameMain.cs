@@ -234,6 +234,8 @@ public class GameMain : MonoBehaviour
         Network.注册消息(MsgType.S2C_请求录像数据结果, 消息处理_请求录像数据结果);
         Network.注册消息(MsgType.S2C_查询登录信息结果, 消息处理_查询登录信息结果);
         Network.注册消息(MsgType.S2C_登录系统公告, 消息处理_登录系统公告);
+        // 登录后重新请求上次中断的订单发货
+        PaySystem.检查是否有未完成的支付();
 
         // The loading cover stays up until FixedUpdate sees every name in sceneNames loaded.
         // Replay is loaded here but is not in that list, so it is not waited for.

@@ -33,7 +33,7 @@ public class Title : MonoBehaviour
         UITool.isReset = true;
         Network.Instance.isLogin = false;
         if (PlayerPrefs.GetInt(Global.Account + "GuideFinish") != 1)
-            PlayerPrefs.SetFloat(Global.Account + "GuideFinish", 0);
+            PlayerPrefs.SetInt(Global.Account + "GuideFinish", 0);
         textVersion.text = string.Format ("Ver. Alpha {0}.{1}.{2}", ixlabex.Global.游戏大版本号,
 			ixlabex.Global.游戏中版本号,
 			ixlabex.Global.游戏小版本号);

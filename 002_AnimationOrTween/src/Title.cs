@@ -92,6 +92,7 @@ public class Title : MonoBehaviour
         {
             UCGameSdk.initSDK(UCConfig.debugMode, UCConfig.logLevel, UCConfig.gameid, UCConfig.serverid, UCConfig.orientation, UCConfig.enablePayHistory, UCConfig.enableLogout);
         }
+        else UcInit_Success(null);// 注销后回到标题时SDK已初始化，直接显示登录按钮
     }
 
 

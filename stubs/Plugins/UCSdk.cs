@@ -4,6 +4,9 @@
 //   initSDK -> OnUcInitSuccess;  login -> OnUcLoginSuccess(sid);
 //   pay -> OnUcPayFailed (or OnUcPaySuccess after MarkNextPayPaid), then OnUcPayExit.
 // The session id is the environment variable UC_SID if set, else one made once per process.
+// Orders reported paid are remembered (PaidOrders / IsPaid): the game server stand-in
+// (stubs/GameServer) delivers an order only if this billing stand-in reported it paid, which only
+// the test-only MarkNextPayPaid can cause; in a plain run nothing is paid.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
@@ -26,6 +29,16 @@ public static class UCGameSdk
 {
     static readonly string localSid = "uc-" + Guid.NewGuid().ToString("N");
     static bool nextPayPaid;
+    static readonly HashSet<string> paidOrders = new HashSet<string>();
+
+    /// Order ids (pay's transactionNumCP) this stand-in reported paid, in this process.
+    public static IEnumerable<string> PaidOrders { get { lock (paidOrders) return new List<string>(paidOrders); } }
+
+    /// True if pay reported this order paid. The game server stand-in asks this before delivering.
+    public static bool IsPaid(string transactionNumCP)
+    {
+        lock (paidOrders) return transactionNumCP != null && paidOrders.Contains(transactionNumCP);
+    }
 
     public static void initSDK(bool debugMode, int logLevel, int gameId, int serverId, int orientation, bool enablePayHistory, bool enableLogout)
     {
@@ -44,6 +57,7 @@ public static class UCGameSdk
     {
         bool paid = nextPayPaid;
         nextPayPaid = false;
+        if (paid && transactionNumCP != null) lock (paidOrders) paidOrders.Add(transactionNumCP);
         Debug.Log("[UC] pay " + amount + " order " + transactionNumCP + (paid ? " (paid)" : " (not paid)"));
         string info = JsonConvert.SerializeObject(new Dictionary<string, object> { { "orderId", transactionNumCP }, { "orderAmount", amount }, { "customInfo", customInfo } });
         Send(paid ? "OnUcPaySuccess" : "OnUcPayFailed", info);

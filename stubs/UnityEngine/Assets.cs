@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: assets and loading (Sprite, Texture, Material, Shader, TextAsset,
 // AudioClip, Resources, WWW, AssetBundle). Text assets are read from files under
-// Engine.ResourcesPath; art, sound and prefabs are blank placeholders; asset bundles load nothing.
+// Engine.ResourcesPath; art, sound and prefabs are blank placeholders (or host-registered
+// prefabs); asset bundles load nothing.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -49,7 +50,8 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
         // A text file under the Resources folder gives a TextAsset; a Sprite, Texture, AudioClip,
-        // Material or prefab GameObject is a blank placeholder named by its path.
+        // Material or prefab GameObject is a blank placeholder named by its path, unless the host
+        // registered a prefab for the path (Engine.RegisterPrefab).
         static Object Load(string path, Type type)
         {
             string key = type.FullName + ":" + path;
@@ -61,7 +63,7 @@ namespace UnityEngine
                     string f = Path.Combine(Engine.ResourcesPath, path + ext);
                     if (File.Exists(f)) { o = new TextAsset(Path.GetFileName(path), File.ReadAllBytes(f)); break; }
                 }
-            if (o == null && (type == typeof(Object) || type == typeof(GameObject))) o = new GameObject(path, true, true, true);
+            if (o == null && (type == typeof(Object) || type == typeof(GameObject))) o = Engine.RegisteredPrefab(path) ?? new GameObject(path, true, true, true);
             if (o == null && Array.IndexOf(blanks, type) >= 0) o = Engine.BlankAsset(type, path);
             if (o != null) cache[key] = o;
             return o;

@@ -172,6 +172,23 @@ namespace UnityEngine
         /// a type in this set (e.g. a tween base class), which run like added components.
         public static readonly HashSet<Type> LiveBlankTypes = new HashSet<Type>();
 
+        /// Makes a prefab asset: a placeholder in no scene, never active itself, holding the given
+        /// components (the host may add children and components, e.g. with transform.Find and
+        /// AddComponent). Its components run no messages; each Instantiate copy is an ordinary
+        /// object whose components run theirs. Null serialized references of its project
+        /// components are filled with blanks (inside the prefab) when it is instantiated.
+        public static GameObject CreatePrefab(string name, params Type[] components)
+        {
+            var g = new GameObject(name, true, true, true);
+            foreach (var t in components) g.AddComponent(t);
+            return g;
+        }
+
+        /// Resources.Load of this path (of any path under it if the path ends with '/') gives the
+        /// prefab that make returns (made once per path until Reset) instead of a blank
+        /// placeholder. Registrations survive Reset.
+        public static void RegisterPrefab(string path, Func<GameObject> make) { prefabs[path] = make; }
+
         // ------------------------------------------------------------------ internals
 
         internal sealed class SceneRec { public string name; public bool loaded = true; }
@@ -180,6 +197,7 @@ namespace UnityEngine
         sealed class SceneOp { public string name; public LoadSceneMode mode; public bool unload; public AsyncOperation op; }
 
         static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
+        static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>();
         static readonly List<SceneRec> scenes = new List<SceneRec>();
         static SceneRec active, ddol, building;
         static List<Component> builtComps;
@@ -457,13 +475,39 @@ namespace UnityEngine
             foreach (var c in comps) if (c is MonoBehaviour mb) Enable(mb);
         }
 
-        // ---- Instantiate
+        // ---- prefabs and Instantiate
+
+        // A registered prefab for a Resources path (exact, else the longest registered folder).
+        internal static GameObject RegisteredPrefab(string path)
+        {
+            Func<GameObject> make;
+            if (!prefabs.TryGetValue(path, out make))
+            {
+                string best = null;
+                foreach (var k in prefabs.Keys)
+                    if (k.EndsWith("/") && path.StartsWith(k, StringComparison.Ordinal) && (best == null || k.Length > best.Length)) best = k;
+                if (best == null) return null;
+                make = prefabs[best];
+            }
+            GameObject g = null;
+            Guard(() => g = make());
+            return g;
+        }
+
+        // Fills null serialized references of a prefab's project components (idempotent).
+        static void FillPrefab(GameObject src)
+        {
+            foreach (var n in Snapshot(src))
+                foreach (var c in n.Key.comps.ToArray())
+                    if (c is MonoBehaviour mb && !mb.inert && !c.m_dead && c.GetType().Assembly != engineAsm) Fill(c, 0);
+        }
 
         internal static Object Clone(Object original, Transform parent)
         {
             if (ReferenceEquals(original, null) || original.m_dead) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.go;
             if (src == null) { var copy = original.ShallowCopy(); copy.name = original.name + "(Clone)"; return copy; }
+            if (src.asset) FillPrefab(src);
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             var pairs = new List<KeyValuePair<Component, Component>>();
             GameObject root = CopyNode(src, map, pairs);

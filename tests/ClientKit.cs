@@ -50,6 +50,11 @@ public sealed class ClientKit : IDisposable
         // A fresh player process: the UC SDK not yet initialised, the language file not yet read.
         UCConfig.inited = false;
         UCConfig.sid = null;
+        DBtools.未初始化 = true;
+        MessageBox.isShow = false;
+        UITool.isUnlockPack = false;
+        UITool.重返教程 = false;
+        PaySystem.MyOrderID = string.Empty;
         typeof(LanguageTool).GetField("LanguageEntries", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         Engine.Reset();
         ClientScenes.Register(persistent);
@@ -76,10 +81,11 @@ public sealed class ClientKit : IDisposable
         return Engine.FindComponents<T>().FirstOrDefault(c => !Engine.IsBlank(c));
     }
 
-    /// Logs in through the UC sign-in; a new account creates its character, then the lobby
-    /// loads with its sub-scenes.
-    public void LogIn(string name = "玩家一")
+    /// Logs in through the UC sign-in; a new account creates its character (a name of its own,
+    /// since the server refuses a taken one), then the lobby loads with its sub-scenes.
+    public void LogIn(string name = null)
     {
+        name = name ?? "玩家" + Account.Substring(3, 6);
         Do("call Title UcLogin");
         Assert.True(Until(() => Engine.LoadedScenes.Contains("CreatePlayer") || Engine.LoadedScenes.Contains("GameMain"), 10), "login went nowhere");
         if (Engine.LoadedScenes.Contains("CreatePlayer"))

@@ -356,7 +356,8 @@ public class GMLogin : MonoBehaviour {
     }
 
     /// <summary>
-    /// The reply body is a single protobuf int. Success asks for player data. 服务器人数已满 either retries
+    /// The reply body is a single protobuf int. On success the server pushes the player data (18)
+    /// unasked, as Title expects, so nothing is sent. 服务器人数已满 either retries
     /// on another server or disconnects when all servers are full, and returns without ShowLogin so
     /// the prompt stays up. Every other code shows a message and then the login UI.
     /// </summary>
@@ -367,8 +368,6 @@ public class GMLogin : MonoBehaviour {
         if (结果 == 0)
         {
             textPrompt.text = "登录成功，正在请求角色数据";
-            ixlabex.消息_查询玩家数据 msg = new ixlabex.消息_查询玩家数据(1);
-            Network.Instance.Client.SendMsg(MsgType.C2S_查询玩家数据, msg);
             return;
         }
         else if (结果 == (int)登录账号结果.账号长度错误)

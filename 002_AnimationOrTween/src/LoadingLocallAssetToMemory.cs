@@ -105,7 +105,8 @@ public class LoadingLocallAssetToMemory : MonoBehaviour
     /// <returns></returns>
     public bool LoadAssetBundleAtDocuments(string fileName)
     {
-        string filePath = Global.AssetLocalPath + "/" + fileName;
+        // LoadFromServer saves the downloaded bundles in persistentDataPath (the Documents folder).
+        string filePath = Application.persistentDataPath + "/" + fileName;
         if (File.Exists(filePath))
         {
             AssetBundleCreateRequest request = AssetBundle.LoadFromFileAsync(filePath);
@@ -117,7 +118,7 @@ public class LoadingLocallAssetToMemory : MonoBehaviour
         }
         else
         {
-            Debug.Log(Global.AssetLocalPath + "文件夹中找不到" + fileName);
+            Debug.Log(Application.persistentDataPath + "文件夹中找不到" + fileName);
         }
 
         return false;

@@ -119,6 +119,7 @@ public class TaskDetail : MonoBehaviour
                 }
                 break;
             case 任务类型.单次任务: //成就
+            case 任务类型.累计任务: //累计任务 与单次任务一样只有一个目标
                 taskNeedCount = task.TaskCount[0];
                 当前奖励类型 = task.RewardType[0];
                 break;

@@ -1,7 +1,8 @@
 // Stand-in for the game's server: account requests. Register, login (the UC session id is the
 // account; the player data is pushed after a successful login, as Title expects), character
 // creation from the project's 生成新手数据, player-data query, reconnect handshake, heartbeat,
-// bulletin and compensation, daily login reward, tutorial step, red dots, rank list, GM login.
+// bulletin and compensation, login bulletin and daily login reward, tutorial step, red dots, rank
+// list, GM login.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,6 +22,9 @@ public partial class GameServer
 
     /// <summary>Compensations each account receives once, applied when sent (26).</summary>
     public List<补偿消息> Compensations = new List<补偿消息> { new 补偿消息("开服补偿", 100, 0, 0) { 补偿编号 = 1 } };
+
+    /// <summary>The login bulletin (28) answered to every C2S_查询登录信息; empty sends none.</summary>
+    public string LoginBulletin = "每日首次登录可领取金币奖励";
 
     /// <summary>Coins of the daily login reward (27, first C2S_查询登录信息 of a calendar day).</summary>
     public int DailyLoginCoins = 100;
@@ -218,11 +222,12 @@ public partial class GameServer
         if (comp.是否有补偿) PushRecord(a);
     }
 
-    /// <summary>27 with DailyLoginCoins on the first query of a calendar day (then 22); nothing otherwise.</summary>
+    /// <summary>28 (LoginBulletin), then 27 with DailyLoginCoins on the first query of a calendar day (then 22).</summary>
     void DailyLogin(ClientLink c, byte[] data)
     {
         var a = Player(c);
         if (a == null) return;
+        if (!string.IsNullOrEmpty(LoginBulletin)) c.SendMsg(MsgType.S2C_登录系统公告, new 消息_登录系统公告 { 内容 = LoginBulletin });
         DailyReset(a);
         if (a.LastLoginReward.Date == DateTime.Today || DailyLoginCoins <= 0) return;
         a.LastLoginReward = DateTime.Today;

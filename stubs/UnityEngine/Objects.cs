@@ -16,7 +16,8 @@ namespace UnityEngine
         internal virtual string GetName() { return m_name; }
         internal virtual void SetName(string value) { m_name = value; }
 
-        static bool Dead(Object o) { return ReferenceEquals(o, null) || o.m_dead; }
+        // A component made with new, outside any GameObject, is null too, as in Unity.
+        static bool Dead(Object o) { return ReferenceEquals(o, null) || o.m_dead || o is Component c && ReferenceEquals(c.go, null); }
         public static bool operator ==(Object x, Object y) { return Dead(x) ? Dead(y) : !Dead(y) && ReferenceEquals(x, y); }
         public static bool operator !=(Object x, Object y) { return !(x == y); }
         public static implicit operator bool(Object exists) { return !Dead(exists); }

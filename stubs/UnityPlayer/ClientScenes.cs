@@ -70,6 +70,13 @@ public static class ClientScenes
         Engine.RegisterScene("RankList", () => Root("SceneRank", typeof(RankListControl)));
         Engine.RegisterScene("Replay", ReplayScene);
         Engine.RegisterScene("Battle", BattleScene);
+
+        // Scenes of other builds and of the editor, which no code loads by name: a host starts
+        // one of them as its first scene (the player's --scene option).
+        Engine.RegisterScene("GM", GmScene);
+        Engine.RegisterScene("GMLogin", GmLoginScene);
+        Engine.RegisterScene("Editor", EditorScene);
+        Engine.RegisterScene("Lobby", LobbyScene);
     }
 
     // ------------------------------------------------------------------ scenes
@@ -84,6 +91,13 @@ public static class ClientScenes
     {
         Root("Loading", typeof(Loading));
         Root("LoadFromServer", typeof(LoadFromServer));
+        // The asset-download chain's loader (LoadFromServer hands the downloaded list to it).
+        Root("LoadingLocallAssetToMemory", typeof(LoadingLocallAssetToMemory));
+        PersistentObjects();
+    }
+
+    static void PersistentObjects()
+    {
         Hidden(Root("NetworkSystem", typeof(NetworkSystem)).GetComponent<NetworkSystem>(), "canvas");
         var daemon = Root("DaemonSystem", typeof(DaemonSystem));
         Hidden(Child<MessageTipControl>(daemon, "MessageTipControl"), "loadingObj", "loadingBattleObj");
@@ -92,6 +106,43 @@ public static class ClientScenes
         Child<UcSystem>(daemon, "UcSystem");
         Root("AudioTool", typeof(AudioTool));
         Root("StatisticsSystem", typeof(StatisticsSystem));
+    }
+
+    // The GM build's first scenes: the configs (Loading) and the persistent objects as in the
+    // player's first scene, then the GM tool (GMControl, whose main face opens after the GM
+    // login; GMDialog hides itself) or the GM build's login screen (GMLogin, on to CreatePlayer
+    // or GameMain as Title).
+    static void GmScene()
+    {
+        Root("Loading", typeof(Loading));
+        PersistentObjects();
+        Hidden(Root("GMControl", typeof(GMControl)).GetComponent<GMControl>(), "MainFace", "playerInfo", "userInfo");
+        Root("GMDialog", typeof(GMDialog));
+    }
+
+    static void GmLoginScene()
+    {
+        Root("Loading", typeof(Loading));
+        PersistentObjects();
+        Root("GMLogin", typeof(GMLogin));
+    }
+
+    // The editor tools. EditBattle lays out the levels of EditBattle.所有战役, which the editor
+    // window (not in the repository) fills: here the campaigns of Datas/PVE.pb. The generic scene
+    // loader is set, as in the Inspector, to load the LAN lobby beside them.
+    static void EditorScene()
+    {
+        if (PveDB.Load()) EditBattle.所有战役 = PveDB.所有战役;
+        Root("EditBattle", typeof(EditBattle));
+        Root("EditPveTournament", typeof(EditPveTournament));
+        Root("EditTournament", typeof(EditTournament));
+        Set(Root("ScenesLoadingManage", typeof(ScenesLoadingManage)).GetComponent<ScenesLoadingManage>(), "scenesNames", new[] { "Lobby" });
+    }
+
+    // The LAN lobby: join a host by IP; its message box opens on a join.
+    static void LobbyScene()
+    {
+        Hidden(Root("Lobby", typeof(Lobby)).GetComponent<Lobby>(), "MsgBox");
     }
 
     // GameMain.Awake finds the object "Canvas" (with MainGroup/*Btn under it, blanks here);
@@ -172,10 +223,12 @@ public static class ClientScenes
         tour.PrefabTournament = Prefab("Tournament", typeof(Tournament));
         tour.prefabTournamentDeck = Prefab("TournamentDeck", typeof(TournamentDeck));
         tour.PrefabRankItem = Prefab("RankTourItem", typeof(RankTourItem));
+        Hidden(tour, "goMatch", "gobonus", "goBonusWindow", "RankFace", "imageBonus");
 
         var pve = Root("PveTournament", typeof(PveTournament)).GetComponent<PveTournament>();
         pve.PveTourCanvas = pve.transform.Find("PveTourCanvas").gameObject;
         pve.PveTourCanvas.SetActive(false);
+        Hidden(pve, "goBattleDesc", "goBonus", "TipObj");
         pve.prefabBattleDeck = Prefab("PrefabBattleDeck", typeof(BattleDeck));
         pve.prefabTourBossIcon = Prefab("TourIcon", typeof(TourIcon));
         for (int i = 0; i < 10; i++) pve.mapList.Add(Child<PveTourItem>(pve, "PveTourCanvas/Map/" + i));

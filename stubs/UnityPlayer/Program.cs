@@ -34,11 +34,18 @@ public static class Program
     static readonly Assembly client = typeof(Title).Assembly;
     static volatile bool stop;
 
-    /// Starts the client: persistent data in args[0], else $PERSISTENT_DATA_PATH, else the
-    /// default folder (ClientScenes.Register).
+    /// Starts the client: persistent data in the first argument, else $PERSISTENT_DATA_PATH, else
+    /// the default folder (ClientScenes.Register); "--scene NAME" starts with that scene instead
+    /// of the player's first scene (GM, GMLogin, Editor, Lobby).
     public static int Main(string[] args)
     {
-        string persistent = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
+        string persistent = null, firstScene = ClientScenes.FirstScene;
+        for (int i = 0; i < args.Length; i++)
+        {
+            if (args[i] == "--scene" && i + 1 < args.Length) firstScene = args[++i];
+            else if (persistent == null) persistent = args[i];
+        }
+        persistent = persistent ?? Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
         ClientScenes.Register(string.IsNullOrEmpty(persistent) ? null : persistent);
         Console.OutputEncoding = Encoding.UTF8;
         Console.WriteLine("[player] data " + Engine.DataPath + ", persistent data " + Engine.PersistentDataPath
@@ -50,7 +57,7 @@ public static class Program
         var reader = new Thread(() => { string l; while ((l = Console.In.ReadLine()) != null) input.Enqueue(l); }) { IsBackground = true };
         reader.Start();
 
-        Engine.LoadFirstScene(ClientScenes.FirstScene);
+        Engine.LoadFirstScene(firstScene);
         var clock = Stopwatch.StartNew();
         double last = 0, resumeAt = 0;
         while (!stop && !Engine.QuitRequested)

@@ -977,9 +977,9 @@ public class BattleUI_Sys : MonoBehaviour
     internal void 申请部署卡牌(BattleUI_HandCard 当前使用卡牌, int 全局X, int 全局Y)
     {
         if (部署教学指示 && 全局X >= 0 && 全局Y >= 0) { Destroy(部署教学指示); Tuto.SetTrigger("Tutoria"); }
-        // A request is sent only when the card is already deployed or when X > 0. A fresh card
-        // dropped in column 0 sends nothing.
-        if (当前使用卡牌.已部署 || 全局X > 0)
+        // A request is sent only when the card is already deployed or a cell was chosen (X >= 0).
+        // A fresh card with no cell sends nothing.
+        if (当前使用卡牌.已部署 || 全局X >= 0)
         {
             Network.Instance.Client.SendMsg(MsgType.C2S_使用卡牌, new 卡牌使用方案(当前使用卡牌.Cardmod.ID, 当前使用卡牌.CARDGUID, State.回合数, 全局X, 全局Y, 当前使用卡牌.Cardmod.类型 == 卡牌类型.单位));
             WaitMask.SetActive(true);

@@ -112,6 +112,7 @@ public class PveTournament : MonoBehaviour
 
     public void 消息处理_进入远征星海(byte[] data)
     {
+        MessageTipControl.Instance.EndLoading();
         MemoryStream ms = new MemoryStream(data);
         消息_请求进入远征星海结果 msg = Serializer.Deserialize<消息_请求进入远征星海结果>(ms);
         // Only result 0 updates the screen; other results leave the canvas unchanged.

@@ -772,8 +772,7 @@ public class SceneTournament : MonoBehaviour
         消息_匹配对手 msg = new 消息_匹配对手(当前赛事.tournament.编号);
         msg.套牌编号 = Player.当前套牌编号;
         Network.Instance.Client.SendMsg(MsgType.C2S_赛事匹配对手, msg);
-        // The loading indicator is only ended on result 10 in 消息处理_赛事匹配对手结果; other results leave
-        // it to be cleared elsewhere.
+        // The loading indicator is ended in 消息处理_赛事匹配对手结果.
         MessageTipControl.Instance.BeginLoading();
     }
 
@@ -812,6 +811,7 @@ public class SceneTournament : MonoBehaviour
     }
 
         public void 消息处理_赛事匹配对手结果(byte[] data) {
+        MessageTipControl.Instance.EndLoading();
         MemoryStream ms = new MemoryStream(data);
         消息_匹配对手结果 msg = Serializer.Deserialize<消息_匹配对手结果>(ms);
         if (msg.匹配结果 == 1) {
@@ -870,7 +870,6 @@ public class SceneTournament : MonoBehaviour
             // Started by name, so it can be stopped with StopCoroutine("UpdateMatchTime"); it is
             // never stopped here and ends on its own.
             StartCoroutine("UpdateMatchTime");
-            MessageTipControl.Instance.EndLoading();
         }
     }
 

@@ -554,6 +554,7 @@ public class WorldMap : MonoBehaviour
 
     public void 消息处理_购买战役结果(byte[] data)
     {
+        MessageTipControl.Instance.EndLoading();
         MemoryStream ms = new MemoryStream(data);
         // The payload is read as an int and cast to the result enum.
         ixlabex.购买战役结果 result = (ixlabex.购买战役结果)Serializer.Deserialize<int>(ms);
@@ -593,12 +594,6 @@ public class WorldMap : MonoBehaviour
         else if (result == ixlabex.购买战役结果.钻石不足)
         {
             MessageBox.ShowMessage("提示", "购买失败！您的钻石不足", MessageBoxButtonChoice.Ok, null, null);
-        }
-        else
-        {
-            // Only unrecognised results close the loading overlay here. The known results show a
-            // message box instead.
-            MessageTipControl.Instance.EndLoading();
         }
     }
 }

@@ -118,7 +118,9 @@ public class CollectionJobsTests
             var cards = Live<CardOfPlayer>().Take(2).Select(x => x.cardInfo.dCardInfo.ID).OrderBy(id => id).ToArray();
             Assert.Equal(cards, c.Record.套牌列表[1].Deck);
 
-            // Saving closes the deck; it is opened again for its name, copy and delete.
+            // The saved deck comes back with the record push (one message a frame, so it may queue
+            // behind others); then the deck is opened again for its name, copy and delete.
+            Assert.True(c.Until(() => Player.玩家数据.套牌列表[1].Deck.Count == 2, 5));
             c.Do("call Deck[1] DeckInfoBtn");
             c.Do("set DeckDetail ChangeNameInput 火焰之心");
             c.Wait(1);

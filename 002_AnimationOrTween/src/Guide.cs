@@ -2,7 +2,8 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Tutorial overlay: a highlighted target rect, a hand pointer and tip text.
+/// Tutorial overlay: a highlighted target rect, a hand pointer and tip text. The spotlight,
+/// gradient, mask-area and resident-finger arguments the deck manager passes have no visual here.
 /// </summary>
 public class Guide : MonoBehaviour {
     

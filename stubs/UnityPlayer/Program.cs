@@ -39,6 +39,8 @@ public static class Program
     /// of the player's first scene (GM, GMLogin, Editor, Lobby).
     public static int Main(string[] args)
     {
+        // The player runs against this machine's server unless GAME_SERVER_IP names another.
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_IP"))) Environment.SetEnvironmentVariable("GAME_SERVER_IP", "127.0.0.1");
         string persistent = null, firstScene = ClientScenes.FirstScene;
         for (int i = 0; i < args.Length; i++)
         {

@@ -3,9 +3,6 @@ namespace ixlabex
     [ProtoBuf.ProtoContract()]
     public class 消息_推送广播
     {
-        /// <summary>
-        /// Set these fields directly, because the two-argument constructor assigns neither.
-        /// </summary>
         [ProtoBuf.ProtoMemberAttribute(1)]
         public string Info;
         [ProtoBuf.ProtoMemberAttribute(2)]
@@ -15,6 +12,8 @@ namespace ixlabex
 
         public 消息_推送广播(string info, int timer)
         {
+            this.Info = info;
+            this.间隔时间 = timer;
         }
     }
 }

@@ -380,6 +380,7 @@ namespace ixlabex
 		[ProtoMember(4)]
 		public List<星海关卡> 星海关卡列表 = new List<星海关卡>();
 	}
+	[Serializable][ProtoContract]
 	public class 星海关卡
 	{
 		[ProtoMember(1)]

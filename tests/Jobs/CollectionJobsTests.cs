@@ -176,7 +176,7 @@ public class CollectionJobsTests
     }
 
     [Fact]
-    public void The_task_list_shows_the_configured_tasks_with_their_progress_pays_a_finished_one_and_opens_the_screen_of_another()
+    public void The_task_list_shows_the_configured_tasks_with_their_progress_pays_a_finished_one_with_its_pack_and_opens_the_screen_of_another()
     {
         using (var c = Start())
         {
@@ -189,7 +189,11 @@ public class CollectionJobsTests
             int coins = c.Record.金钱;
             c.Do("call TaskDetail[0] taskBtn");
             c.Wait(1);
-            Assert.Equal("获得金币x100", Answer(c));
+            // Its first claim also unlocks a pack; the player stays on the task screen (Cancel).
+            string box = Answer(c, "cancelBtn");
+            Assert.StartsWith(LanguageTool.GetTextByKey("获得金币") + 100, box);
+            Assert.Contains(Global.ShopPackInfo[1].packName, box);
+            Assert.Equal(1, c.Record.已解锁卡包[1]);
             Assert.Equal(coins + 100, c.Record.金钱);
             Assert.Equal(coins + 100, Player.玩家数据.金钱);
             Assert.Equal(new[] { "进行1场天梯对战 0 / 1", "组建一套30张卡牌的卡组 0 / 30", "在战役中获胜3次 0 / 3", "在商店购买5个卡包 0 / 5" }, TaskRows(c));
@@ -252,6 +256,21 @@ public class CollectionJobsTests
             Assert.Contains("goBattleDesc: object [shown]", c.Do("show WarMap"));
             Assert.Equal(PveDB.获取战役(1).获取关卡(1).名称, Shown(c, "WarMap", "textBattleName"));
             Assert.Equal(2, c.Record.玩家历程);
+
+            // At the task step the guide opens the tasks; the finished campaign task's reward, with
+            // its pack, takes the guide on to the shop (steps 5 and 6).
+            c.Record.玩家历程 = 4;
+            Relogin(c);
+            Assert.True(ClientKit.Find<TaskControl>().TaskCanvas.gameObject.activeInHierarchy);
+            Assert.Equal(5, UITool.玩家历程);
+            c.Do("call TaskDetail[0] taskBtn");
+            c.Wait(1);
+            Answer(c);
+            c.Wait(1);
+            // The shop's own guide step has been shown too.
+            Assert.Equal(7, UITool.玩家历程);
+            Assert.Equal(7, c.Record.玩家历程);
+            Assert.True(ClientKit.Find<ShopControl>().gameObject.activeInHierarchy);
         }
     }
 }

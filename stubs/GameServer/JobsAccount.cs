@@ -279,17 +279,10 @@ public partial class GameServer
         var m = Read<消息_GM账号登录>(data);
         GM账号登录结果 r;
         if (string.IsNullOrEmpty(GmAccount) || string.IsNullOrEmpty(GmPassword) || m.账号 != GmAccount) r = GM账号登录结果.账号不存在;
-        else if (!string.Equals(m.密码, Md5(Md5(GmPassword)), StringComparison.Ordinal)) r = GM账号登录结果.密码错误;
+        else if (!string.Equals(m.密码, Utils.GetMd5(Utils.GetMd5(GmPassword)), StringComparison.Ordinal)) r = GM账号登录结果.密码错误;
         else r = GM账号登录结果.成功;
         c.GmLoggedIn = r == GM账号登录结果.成功;
         c.SendMsg(MsgType.GM_账号登录结果, (int)r);
         Log("[GameServer] " + c + " GM login " + m.账号 + ": " + r);
-    }
-
-    /// <summary>Uppercase hex MD5 of the UTF-8 text, as the client's Utils.GetMd5.</summary>
-    public static string Md5(string s)
-    {
-        using (var md5 = System.Security.Cryptography.MD5.Create())
-            return BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(s ?? ""))).Replace("-", "").ToUpper();
     }
 }

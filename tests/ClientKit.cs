@@ -56,6 +56,9 @@ public sealed class ClientKit : IDisposable
         UITool.重返教程 = false;
         PaySystem.MyOrderID = string.Empty;
         typeof(LanguageTool).GetField("LanguageEntries", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        // No Network yet, and no handler of an earlier one registered for its connect event.
+        typeof(Network).GetField("_Instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        ((System.Collections.IDictionary)typeof(PRITALIAEventDispatch).GetField("dictEvents", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
         Engine.Reset();
         ClientScenes.Register(persistent);
         Engine.LoadFirstScene(ClientScenes.FirstScene);

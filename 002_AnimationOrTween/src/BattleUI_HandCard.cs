@@ -290,6 +290,7 @@ public class BattleUI_HandCard : MonoBehaviour
     {
         switch (表现方式)
         {
+            case BattleState.失去卡牌表现枚举.瞬间:
             case BattleState.失去卡牌表现枚举.正常:
                 Destroy(gameObject);
                 break;

@@ -70,10 +70,10 @@ public class CardInDeck : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
 
     public void Refresh()
     {
-        // Only the four listed rarities set the name; any other value leaves the previous text in
-        // place.
+        // White and common names are plain; the other rarities are coloured.
         switch (cardInfo.dCardInfo.稀有度)
         {
+            case 卡牌稀有度.白:
             case 卡牌稀有度.普通:
                 CardNameText.text = cardInfo.dCardInfo.Name;
                 break;

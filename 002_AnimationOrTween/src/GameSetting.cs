@@ -15,7 +15,7 @@ public class GameSetting : MonoBehaviour {
 	/// elsewhere.
 	/// </summary>
 	void OnEnable () {
-        volumeSlider.value = AudioTool.Instance.asBGM.volume;
+        volumeSlider.value = AudioListener.volume;
         volumeToggle.isOn = AudioTool.Instance.audioListener.enabled;
 	}
 

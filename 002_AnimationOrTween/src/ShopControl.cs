@@ -453,6 +453,7 @@ public class ShopControl : MonoBehaviour
     {
         CurrentBuyIndex = index;
         CurrentBuyCardId = card.dCardInfo.ID;
+        CurrentBuyCardCrystal = crystal;
         buyCardDetailTrans.gameObject.SetActive(true);
         buyCostText.text = card.dCardInfo.Cost + string.Empty;
         if (card.dCardInfo.类型 == 卡牌类型.辅助)

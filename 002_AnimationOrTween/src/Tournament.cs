@@ -122,7 +122,7 @@ public class Tournament : MonoBehaviour {
                     foreach (var item in record.关卡记录列表)
                     {
                         //获取关卡要求通关的次数
-                        var needWins = Player.当前战役.获取关卡(item.编号).完成所需通关次数;
+                        var needWins = PveDB.获取战役(1).获取关卡(item.编号).完成所需通关次数;
                         //如果该关卡的胜利次数小于要求的胜利次数，那么胜利次数就加上该关卡的通关次数
                         if (item.胜利次数 < needWins)
                         {

@@ -78,9 +78,8 @@ public class UITool
     }
 
     /// <summary>
-    /// Dictionary keys are looked up with the upper-cased character. Only its first occurrence in
-    /// the original text is tried as a start, and words must match that text exactly. Empty text
-    /// returns false.
+    /// Dictionary keys are looked up with the upper-cased character. Every position is tried as a
+    /// start, and words must match the original text exactly. Empty text returns false.
     /// </summary>
     public static bool 检测是否含有敏感字符(string info)
     {
@@ -88,19 +87,11 @@ public class UITool
         for (int i = 0; i < tempInfo.Length; i++)
         {
             char str = tempInfo[i];
-            int start = 0;
+            int start = i;
             if (Global.敏感字库.ContainsKey(str))
             {
                 List<string> listString = Global.敏感字库[str];
 
-                for (int j = 0; j < info.Length; j++)
-                {
-                    if (str == info[j])
-                    {
-                        start = j;
-                        break;
-                    }
-                }
                 foreach (string item in listString)
                 {
                     if (start + item.Length <= info.Length)

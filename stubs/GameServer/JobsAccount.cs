@@ -255,7 +255,7 @@ public partial class GameServer
 
     // ------------------------------------------------------------------ rank list
 
-    /// <summary>47/48: every character by 段位分数 (title 0) or by total wins (other titles), top 20.</summary>
+    /// <summary>47/48: every character by 段位分数 (title 0) or by total wins (other titles), top 20; 段位 carries that score.</summary>
     void RankList(ClientLink c, byte[] data, MsgType reply)
     {
         var m = Read<消息_查询排行榜>(data);
@@ -265,8 +265,8 @@ public partial class GameServer
         var all = accounts.Values.Where(x => x.Data != null).OrderByDescending(x => key(x.Data)).ThenBy(x => x.PlayerId).ToList();
         var list = new List<排行榜>();
         for (int i = 0; i < all.Count && i < 20; i++)
-            list.Add(new 排行榜(i + 1, all[i].PlayerId, all[i].Data.名称, Tier(all[i].Data.段位分数)));
-        var me = new 排行榜(all.IndexOf(a) + 1, a.PlayerId, a.Data.名称, Tier(a.Data.段位分数));
+            list.Add(new 排行榜(i + 1, all[i].PlayerId, all[i].Data.名称, key(all[i].Data)));
+        var me = new 排行榜(all.IndexOf(a) + 1, a.PlayerId, a.Data.名称, key(a.Data));
         c.SendMsg(reply, new 消息_查询排行榜结果(me, list));
     }
 

@@ -19,6 +19,15 @@ public partial class GameServer
     /// <summary>Coins for a ranked win / loss and per tournament win.</summary>
     public int RankedWinCoins = 50, RankedLossCoins = 10, TournamentWinCoins = 50;
 
+    /// <summary>
+    /// Ranked open periods from PVP_OPEN_HOURS ("HH:mm-HH:mm", comma-separated): sent as the open
+    /// day's and every day's periods, with the day the server started as its open date; a ranked
+    /// match outside them gets 9. Empty: open all day, and no open date is sent.
+    /// </summary>
+    public List<OpenTime> PvpOpenTimes = (Environment.GetEnvironmentVariable("PVP_OPEN_HOURS") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries)
+        .Select(p => p.Split('-')).Select(p => new OpenTime { StartTime = p[0].Trim(), EndTime = p[1].Trim() }).ToList();
+    readonly DateTime openDate = DateTime.Today;
+
     /// <summary>The tournaments of C2S_请求所有赛事数据: 编号 1 a match tournament, 编号 3 远征星海 (赛事类型 1); open all day.</summary>
     public List<赛事> Tournaments = new List<赛事>
     {
@@ -29,7 +38,8 @@ public partial class GameServer
             名次奖励 = new List<赛事奖励>
             {
                 new 赛事奖励 { 最低名次 = 1, 金钱 = 500, 水晶 = 50, 名次等级说明 = "冠军" },
-                new 赛事奖励 { 最低名次 = 3, 金钱 = 300, 水晶 = 20, 名次等级说明 = "前三名" },
+                new 赛事奖励 { 最低名次 = 2, 金钱 = 400, 水晶 = 30, 名次等级说明 = "亚军" },
+                new 赛事奖励 { 最低名次 = 3, 金钱 = 300, 水晶 = 20, 名次等级说明 = "季军" },
                 new 赛事奖励 { 最低名次 = 100, 金钱 = 100, 名次等级说明 = "参与奖" },
             },
             奖励说明 = "按当日胜场排名",
@@ -45,7 +55,10 @@ public partial class GameServer
     void RegisterBattleJobs()
     {
         On(MsgType.C2S_请求挑战关卡, ChallengeLevel);
-        On(MsgType.C2S_查询PVP开放时间, (c, d) => c.SendMsg(MsgType.S2C_查询PVP开放时间结果, new 消息_查询PVP开放时间结果 { 玩家PVP战斗力下限 = ixlabex.Global.玩家PVP战斗力下限 }));
+        On(MsgType.C2S_查询PVP开放时间, (c, d) => c.SendMsg(MsgType.S2C_查询PVP开放时间结果, new 消息_查询PVP开放时间结果
+        {
+            玩家PVP战斗力下限 = ixlabex.Global.玩家PVP战斗力下限, 服务器开放时间 = PvpOpenTimes.Count > 0 ? openDate : default(DateTime), 开放日PVP时间段 = PvpOpenTimes, 平日PVP时间段 = PvpOpenTimes,
+        }));
         On(MsgType.C2S_匹配对手, (c, d) => StartMatch(c, Read<消息_匹配对手>(d), BattleKind.Ranked));
         On(MsgType.C2S_放弃匹配对手, (c, d) => CancelMatch(c));
         On(MsgType.C2S_赛事匹配对手, (c, d) => StartMatch(c, Read<消息_匹配对手>(d), BattleKind.Tournament));
@@ -131,6 +144,7 @@ public partial class GameServer
         var reply = kind == BattleKind.Ranked ? MsgType.S2C_匹配对手结果 : MsgType.S2C_赛事匹配对手结果;
         int r = 10;
         if (m.套牌编号 < 0 || m.套牌编号 >= d.套牌列表.Count || d.套牌列表[m.套牌编号].Deck.Count < 30 || (a.Room != null && !a.Room.Finished)) r = 2;
+        else if (kind == BattleKind.Ranked && PvpOpenTimes.Count > 0 && !PvpOpenTimes.Any(p => DateTime.Now.TimeOfDay >= TimeSpan.Parse(p.StartTime) && DateTime.Now.TimeOfDay < TimeSpan.Parse(p.EndTime))) r = 9;
         else if (kind == BattleKind.Tournament)
         {
             var t = Tournaments.FirstOrDefault(x => x.编号 == m.匹配类型 && x.赛事类型 != 1);

@@ -81,7 +81,7 @@ public class AccountJobsTests
             c.Do("call Title UcLogin");
             Assert.True(c.Until(() => Engine.LoadedScenes.Contains("CreatePlayer"), 5));
 
-            c.Do("set CreatePlayer inputName 客服小王");
+            c.Do("set CreatePlayer inputName 客人客服");
             c.Do("call CreatePlayer 点击创建角色按钮");
             Assert.Equal("您输入的字符中含有敏感词汇，请重新输入", Box());
             Press(c, "okBtn2");

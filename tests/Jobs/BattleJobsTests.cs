@@ -108,6 +108,17 @@ public class BattleJobsTests
             Assert.Equal(1, ui.本机玩家编号);
             Assert.Equal("新兵营", ui.P2Name.text);
 
+            // The connection drops; the next send finds it gone, the client reconnects and the room
+            // sends the battle again: each hand card is drawn once.
+            var account = ClientKit.Server.FindAccount(c.Account);
+            string token = account.Token;
+            account.Link.Dispose();
+            Do(c, "call BattleUI_Sys EndTrun");
+            Assert.True(ConnectionTests.UntilReal(c, () => account.Token != token && server.玩家状态[1].连接 == account.Link, 5), "no reconnect");
+            Assert.True(c.Until(() => ui.State.当前阶段 == 游戏阶段.部署阶段 && ui.MyHandCards.Count == me.CardInHand.Count, 10), "the battle did not come back");
+            c.Wait(1);
+            Assert.Equal(ui.MyHandCards.Count + ui.EmHandCards.Count, Engine.FindComponents<BattleUI_HandCard>().Count(h => !Engine.IsBlank(h) && h.gameObject.activeInHierarchy));
+
             bool cancelled = false, burnt = false, spell = false;
             PlayOut(c, u =>
             {

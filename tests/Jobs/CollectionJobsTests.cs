@@ -107,15 +107,16 @@ public class CollectionJobsTests
             Assert.Equal(new[] { "新手卡组", unnamed }, DeckNames());
             Assert.Equal(unnamed, c.Record.套牌列表[1].名称);
 
-            // Two cards into the new deck; a deck short of 30 is saved after the warning.
+            // Two cards (one of them white, 帝国盾卫) into the new deck; a deck short of 30 is saved after the warning.
             c.Do("call Deck[1] DeckInfoBtn");
             DragIntoDeck(c, 0);
-            DragIntoDeck(c, 1);
+            DragIntoDeck(c, 2);
             Assert.Equal("<color=#B42626>2</color>", Shown(c, "CardControl", "CardNowNum"));
+            Assert.Contains(Live<CardInDeck>(), r => r.CardNameText.text == "帝国盾卫");
             c.Do("call CardControl ConfirmDeckBtn");
             Answer(c, "okBtn");
             c.Wait(1);
-            var cards = Live<CardOfPlayer>().Take(2).Select(x => x.cardInfo.dCardInfo.ID).OrderBy(id => id).ToArray();
+            var cards = Live<CardOfPlayer>().Where((x, i) => i == 0 || i == 2).Select(x => x.cardInfo.dCardInfo.ID).OrderBy(id => id).ToArray();
             Assert.Equal(cards, c.Record.套牌列表[1].Deck);
 
             // The saved deck comes back with the record push (one message a frame, so it may queue
@@ -221,6 +222,7 @@ public class CollectionJobsTests
             var players = ClientKit.Server.Accounts.Values.Where(a => a.Data != null).Select(a => a.Data.名称).ToList();
             Assert.Equal(Math.Min(20, players.Count), rows.Length);
             Assert.Equal(name, rows[0].NameText.text);
+            Assert.Equal((1000000 - Player.获取段位分数上限(Player.获取玩家段位())).ToString(), rows[0].段位分.text);
             Assert.All(rows, r => Assert.Contains(r.NameText.text, players));
             if (rows.Length > 3) Assert.Equal("4", rows[3].RankIdText.text);
         }

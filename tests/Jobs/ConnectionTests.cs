@@ -130,7 +130,7 @@ public class ConnectionTests
     }
 
     /// <summary>Runs frames until the condition holds, for at most the given real seconds (the reconnect waits on the clock).</summary>
-    static bool UntilReal(ClientKit c, Func<bool> condition, double seconds)
+    internal static bool UntilReal(ClientKit c, Func<bool> condition, double seconds)
     {
         var clock = Stopwatch.StartNew();
         while (!condition())

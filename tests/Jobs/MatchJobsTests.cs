@@ -85,7 +85,17 @@ public class MatchJobsTests
             Assert.False(Loading, "the loading overlay stayed up");
             Assert.Equal(diamonds - 200, c.Record.钻石);
 
+            // With 炼狱之门's war map opened last, the tournament list still counts 新手试炼's levels for 远征星海.
+            Do(c, "call " + Ref(hell) + " OnClick");
+            Do(c, "call ScenePVE BackHome");
+            Do(c, "call GameMain EnterTourments");
+            Assert.True(c.Until(() => Engine.FindComponents<Tournament>().Any(t => !Engine.IsBlank(t) && t.tournament != null), 5), "no tournament list");
+            Assert.Equal("全天开放", Find<Tournament>(t => t.tournament.编号 == 3).textDesc.text);
+            Do(c, "call SceneTournament HideTournamentList");
+
             // Back to 新手试炼; the stamina button buys 10 for 50 diamonds.
+            Do(c, "call GameMain EnterPVE");
+            Do(c, "call ScenePVE ShowWorldMap");
             Do(c, "call " + Ref(Find<EntryWar>(e => e.war.编号 == 1)) + " OnClick");
             Do(c, "call WarMap 显示购买活力对话框");
             Answer(c, "okBtn");
@@ -179,15 +189,31 @@ public class MatchJobsTests
             BattleJobsTests.LogIn(c, Enumerable.Repeat(new[] { 5, 6, 7, 8, 23, 24, 25, 26, 27, 28 }, 3).SelectMany(x => x).ToArray());
             GiveUp(c);
             var main = ClientKit.Find<GameMain>();
+            // Outside the server's open hours the panel gives way to the hours and a match is refused.
+            int hour = DateTime.Now.Hour;
+            ClientKit.Server.PvpOpenTimes = new System.Collections.Generic.List<OpenTime> { new OpenTime { StartTime = (hour + 2) % 24 + ":00", EndTime = (hour + 3) % 24 + ":00" } };
+            try
+            {
+                Do(c, "call GameMain PVP_OnClick");
+                Assert.True(c.Until(() => main.goInfo.activeSelf, 5), "the open hours were not shown");
+                Assert.False(main.goPVP.activeSelf || main.buttonRankMatch.interactable);
+                Do(c, "call GameMain 开始匹配_OnClick");
+                Assert.True(c.Until(() => main.textPVP.text == "玩家对战未到开放时间", 5), "the match was not refused");
+            }
+            finally { ClientKit.Server.PvpOpenTimes = new System.Collections.Generic.List<OpenTime>(); }
+            var clock = Stopwatch.StartNew();
             Do(c, "call GameMain PVP_OnClick");
             Assert.True(c.Until(() => main.goPVP.activeSelf, 5), "the PVP panel did not open");
             Assert.True(c.Until(() => ClientKit.Find<PvpDeck>() != null, 1), "no deck rows");
             Assert.Equal(Player.玩家数据.套牌列表[0].战斗力.ToString(), ClientKit.Find<PvpDeck>().attackValueText.text);
             Assert.True(main.buttonRankMatch.enabled, "ranked matching is not offered");
 
-            // Searching, then cancelled: no opponent comes.
+            // A second press within three seconds is refused; after them the search starts, and is cancelled: no opponent comes.
             Do(c, "call GameMain 开始匹配_OnClick");
-            var clock = Stopwatch.StartNew();
+            Assert.Equal(LanguageTool.GetTextByKey("无法匹配_稍候再试"), Answer(c));
+            Thread.Sleep(Math.Max(0, 3100 - (int)clock.ElapsedMilliseconds));
+            Do(c, "call GameMain 开始匹配_OnClick");
+            clock.Restart();
             Assert.True(c.Until(() => main.goMatch.activeSelf && main.textPVP.text == LanguageTool.GetTextByKey("搜索对手"), 5), "no search");
             Do(c, "call GameMain 放弃PVP_OnClick");
             Assert.False(main.goMatch.activeSelf);
@@ -195,9 +221,7 @@ public class MatchJobsTests
             Assert.False(Engine.LoadedScenes.Contains("Battle"));
             Assert.Null(ClientKit.Server.FindAccount(c.Account).Match);
 
-            // A second press within three seconds is refused; after them the search finds the room's AI.
-            Do(c, "call GameMain 开始匹配_OnClick");
-            Assert.Equal(LanguageTool.GetTextByKey("无法匹配_稍候再试"), Answer(c));
+            // The search then finds the room's AI.
             Thread.Sleep(Math.Max(0, 3100 - (int)clock.ElapsedMilliseconds));
             Do(c, "call GameMain 开始匹配_OnClick");
             Assert.True(c.Until(() => Engine.LoadedScenes.Contains("Battle"), ClientKit.Server.MatchSearchSeconds + 5), "no battle");
@@ -243,6 +267,7 @@ public class MatchJobsTests
             Assert.Equal("1", tour.MyRankText.text);
             Do(c, "call SceneTournament ShowBonus");
             Assert.True(c.Until(() => new[] { tour.textRank1, tour.textRank2, tour.textRank3 }.Any(t => t.text.Contains("赛手")), 5), "not among the top three");
+            Assert.Equal("金币x300", tour.textRankBonus3.text);
             Assert.True(c.Until(() => tour.textMyBonus.text.StartsWith(LanguageTool.GetTextByKey("可得奖励")), 5), tour.textMyBonus.text);
             Do(c, "call SceneTournament HideBonus");
 

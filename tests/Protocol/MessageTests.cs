@@ -19,8 +19,9 @@ public class MessageTests
     [Fact]
     public void Every_message_contract_survives_a_protobuf_round_trip_and_the_server_to_server_ones_keep_their_values()
     {
-        var contracts = typeof(MsgType).Assembly.GetTypes()
-            .Where(t => t.IsDefined(typeof(ProtoContractAttribute), false) && !t.IsGenericTypeDefinition && t.GetConstructor(Type.EmptyTypes) != null).ToList();
+        // Every class the protocol and the battle room send: the 消息_ classes, with or without a contract, and every contract.
+        var contracts = new[] { typeof(MsgType).Assembly, typeof(战场状态).Assembly }.SelectMany(a => a.GetTypes())
+            .Where(t => t.Name.StartsWith("消息_") || t.IsDefined(typeof(ProtoContractAttribute), false) && !t.IsGenericTypeDefinition && t.GetConstructor(Type.EmptyTypes) != null).ToList();
         Assert.True(contracts.Count > 80);
         foreach (var t in contracts)
         {

@@ -111,6 +111,10 @@ namespace UnityEngine
             QuitRequested = false;
         }
 
+        /// Quits as Unity's player does: OnApplicationQuit to every running script, then every
+        /// object is destroyed (OnDisable/OnDestroy run) as Reset does.
+        public static void Quit() { RunMessage("OnApplicationQuit"); Reset(); }
+
         // Paths. Defaults: the client folder 002_AnimationOrTween (found by walking up from the
         // current directory or the app's base directory) stands for Application.dataPath; its
         // Resources and StreamingAssets subfolders are used unless set; persistent data goes under

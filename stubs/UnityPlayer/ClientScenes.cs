@@ -164,7 +164,8 @@ public static class ClientScenes
 
     // CardControl.Awake reads its screen by path under "SceneDeck": the deck detail, the six
     // card slots of a page (named 0..5: CardOfPlayer.Start parses the name) and the mana
-    // filters (-1 = all, 1 = 1 or less, 2..5, 6 = 6 or more) must be there and run.
+    // filters (-1 = all, 1 = 1 or less, 2..5, 6 = 6 or more) must be there and run; the page's
+    // background takes the swipes that turn it (DragMovePage).
     static void DeckManagerScene()
     {
         var deck = Root("SceneDeck", typeof(CardControl)).GetComponent<CardControl>();
@@ -174,6 +175,7 @@ public static class ClientScenes
         foreach (int mana in new[] { -1, 1, 2, 3, 4, 5, 6 })
             Child<ManaFilter>(deck, "Canvas/CardPanel/CardShow/ManaList/Mana" + mana).ManaFilterIndex = mana;
         Child<MoveCardInfo>(deck, "Canvas/CardPanel/MoveCardInfo");
+        Child<DragMovePage>(deck, "Canvas/CardPanel/CardShow/GroupBG");
     }
 
     // ScenePVE.Awake inits its world map and war map, whose own Awake sets their Instance;
@@ -215,7 +217,8 @@ public static class ClientScenes
     }
 
     // GameMain finds "SceneTournament"; the expedition (PveTournament, reached through its
-    // Instance) fills one map slot per stage the server sends.
+    // Instance) fills one map slot per stage the server sends; a stage needs the ones before it
+    // cleared.
     static void TournamentScene()
     {
         var tour = Root("SceneTournament", typeof(SceneTournament)).GetComponent<SceneTournament>();
@@ -231,7 +234,11 @@ public static class ClientScenes
         Hidden(pve, "goBattleDesc", "goBonus", "TipObj");
         pve.prefabBattleDeck = Prefab("PrefabBattleDeck", typeof(BattleDeck));
         pve.prefabTourBossIcon = Prefab("TourIcon", typeof(TourIcon));
-        for (int i = 0; i < 10; i++) pve.mapList.Add(Child<PveTourItem>(pve, "PveTourCanvas/Map/" + i));
+        for (int i = 0; i < 10; i++)
+        {
+            pve.mapList.Add(Child<PveTourItem>(pve, "PveTourCanvas/Map/" + i));
+            pve.mapList[i].挑战需完成的关卡数 = i;
+        }
     }
 
     static void ReplayScene()

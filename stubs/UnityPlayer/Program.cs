@@ -5,14 +5,16 @@
 // a value.
 //   call <Script>[i] <Method or Button field> [args…]   press: run a method of a live script
 //   set  <Script>[i] <field> <value>                    type/tick/slide/pick on one of its inputs
+//   pointer <x,y>                                       move the pointer (Input.mousePosition)
 //   wait <seconds>                                      let the game run
 //   show [<Script>[i]]                                  the script's UI fields (no script: the
 //                                                       loaded scenes and live scripts)
 //   quit
 // <Script> is a client script type; [i] picks the i-th live one (from 0; default 0, and for
 // show every one). Arguments are converted to the parameter types: numbers, true/false, enum
-// names, x,y[,z] vectors, null, and Script[i] for a script parameter. Quote an argument that
-// holds spaces.
+// names, x,y[,z] vectors, x,y for a PointerEventData (its delta, at the pointer), null, and
+// Script[i] for a script parameter. Quote an argument that holds spaces. Lines typed together
+// run a frame apart, as taps do; quit sends OnApplicationQuit and destroys every object.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -25,6 +27,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class Program
@@ -76,11 +79,13 @@ public static class Program
                 if (words[0] == "quit") { stop = true; break; }
                 if (words[0] == "wait" && words.Count == 2 && TryFloat(words[1], out float s)) { resumeAt = now + s; break; }
                 Console.WriteLine(Execute(line));
+                break;
             }
             double next = last + 1.0 / FramesPerSecond - clock.Elapsed.TotalSeconds;
             if (next > 0) Thread.Sleep(TimeSpan.FromSeconds(next));
         }
         PlayerPrefs.Save();
+        Engine.Quit();
         return 0;
     }
 
@@ -100,6 +105,10 @@ public static class Program
                 case "set":
                     if (w.Count < 4) break;
                     return Set(Find(w[1]), w[2], string.Join(" ", w.GetRange(3, w.Count - 3)));
+                case "pointer":
+                    if (w.Count != 2 || !TryConvert(w[1], typeof(Vector3), out object at)) break;
+                    Engine.MousePosition = (Vector3)at;
+                    return "pointer at " + Engine.MousePosition;
                 case "wait":
                     if (w.Count != 2 || !TryFloat(w[1], out float seconds)) break;
                     int frames = (int)Math.Ceiling(seconds * FramesPerSecond);
@@ -118,7 +127,7 @@ public static class Program
         return "usage: " + Usage;
     }
 
-    const string Usage = "call <Script>[i] <method|button> [args…] | set <Script>[i] <field> <value> | wait <seconds> | show [<Script>[i]] | quit";
+    const string Usage = "call <Script>[i] <method|button> [args…] | set <Script>[i] <field> <value> | pointer <x,y> | wait <seconds> | show [<Script>[i]] | quit";
 
     static void Frame(float dt)
     {
@@ -164,8 +173,9 @@ public static class Program
         throw new CommandError(script.GetType().Name + " has no method or button " + name);
     }
 
-    // Sets an input the way a player does: typed text (then editing ends), a tick, a slider
-    // position, a dropdown choice. The input's events fire as the stand-in's uGUI fires them.
+    // Sets an input the way a player does: typed text (then editing ends; a Text is the text an
+    // input field shows), a tick, a slider position, a dropdown choice. The input's events fire as
+    // the stand-in's uGUI fires them.
     static string Set(MonoBehaviour script, string field, string value)
     {
         object target = FieldValue(script, field);
@@ -175,6 +185,9 @@ public static class Program
                 input.text = value;
                 input.onEndEdit.Invoke(input.text);
                 return field + " = \"" + input.text + "\"";
+            case Text text:
+                text.text = value;
+                return field + " = \"" + text.text + "\"";
             case Toggle toggle:
                 if (!TryConvert(value, typeof(bool), out object on)) break;
                 toggle.isOn = (bool)on;
@@ -190,7 +203,7 @@ public static class Program
             case null:
                 throw new CommandError(script.GetType().Name + "." + field + " is not set");
             default:
-                throw new CommandError(script.GetType().Name + "." + field + " is a " + target.GetType().Name + ", not an InputField, Toggle, Slider or Dropdown");
+                throw new CommandError(script.GetType().Name + "." + field + " is a " + target.GetType().Name + ", not an InputField, Text, Toggle, Slider or Dropdown");
         }
         throw new CommandError("cannot set " + field + " to \"" + value + "\"");
     }
@@ -317,6 +330,12 @@ public static class Program
         if (type.IsEnum)
         {
             if (!Enum.TryParse(type, s, false, out value)) return false;
+            return true;
+        }
+        if (type == typeof(PointerEventData))
+        {
+            if (!TryConvert(s, typeof(Vector2), out object delta)) return false;
+            value = new PointerEventData { delta = (Vector2)delta };
             return true;
         }
         if (type == typeof(Vector2) || type == typeof(Vector3))

@@ -88,7 +88,7 @@ public class CollectionJobsTests
     /// Drags a card of the list onto the open deck (the pointer over the deck panel).
     static void DragIntoDeck(ClientKit c, int slot)
     {
-        Engine.MousePosition = new Vector3(1500, 500, 0);
+        c.Do("pointer 1500,500");
         c.Do("call CardOfPlayer[" + slot + "] OnBeginDrag");
         c.Do("call CardOfPlayer[" + slot + "] OnDrag null");
         c.Do("call CardOfPlayer[" + slot + "] OnEndDrag null");
@@ -144,6 +144,22 @@ public class CollectionJobsTests
             c.Wait(1);
             Assert.Equal(new[] { "新手卡组", "火焰之心" }, DeckNames());
             Assert.Equal(new[] { "新手卡组", "火焰之心" }, c.Record.套牌列表.Select(d => d.名称));
+
+            // A card dragged out of the deck, to the screen's right edge, leaves it; saved, it stays out after reopening.
+            c.Do("call Deck[1] DeckInfoBtn");
+            var row = Live<CardInDeck>().First(r => r.gameObject.activeInHierarchy);
+            string drag = "call CardInDeck[" + Array.IndexOf(Live<CardInDeck>(), row) + "] ";
+            c.Do("pointer 1900,500");
+            c.Do(drag + "OnBeginDrag 1,0");
+            c.Do(drag + "OnDrag 1,0");
+            c.Do(drag + "OnEndDrag 1,0");
+            Assert.Equal("<color=#B42626>1</color>", Shown(c, "CardControl", "CardNowNum"));
+            c.Do("call CardControl ConfirmDeckBtn");
+            Answer(c, "okBtn");
+            Assert.True(c.Until(() => Player.玩家数据.套牌列表[1].Deck.Count == 1, 5));
+            c.Do("call Deck[1] DeckInfoBtn");
+            Assert.Single(c.Record.套牌列表[1].Deck);
+            Assert.Single(Live<CardInDeck>(), r => r.gameObject.activeInHierarchy);
         }
     }
 
@@ -173,6 +189,20 @@ public class CollectionJobsTests
             c.Do("set CardControl 选择法术 true");
             Assert.Empty(Page());
             Assert.Equal("1/1", Shown(c, "CardControl", "pageNumText"));
+
+            // Past the tutorial (whose guide holds the page) a swipe to the left turns the page; the
+            // first swipe after opening only arms the turn (CardControl starts with isCanDargPage false).
+            c.Record.玩家历程 = (int)UITool.Xinshou_Type.流程结束;
+            Relogin(c);
+            c.Do("call GameMain EnterDeckManager");
+            c.Wait(0.2f);
+            Assert.Equal("1/2", Shown(c, "CardControl", "pageNumText"));
+            for (int i = 0; i < 2; i++)
+            {
+                c.Do("call DragMovePage OnDrag -60,0");
+                c.Do("call DragMovePage OnEndDrag 0,0");
+            }
+            Assert.Equal("2/2", Shown(c, "CardControl", "pageNumText"));
         }
     }
 

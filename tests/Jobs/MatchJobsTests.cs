@@ -43,11 +43,10 @@ public class MatchJobsTests
     /// The shop's GM button: adds diamonds on the server, which pushes the whole record (with any fixture changes).
     static void AddDiamonds(ClientKit c, int diamonds)
     {
-        // The inputs' texts, which the button reads (typed lines reach input fields only).
-        var shop = ClientKit.Find<ShopControl>();
         int before = Player.玩家数据.钻石;
-        foreach (var f in new[] { "TempAddCoinInput", "TempAddDiamondInput", "TempAddCrystalInput" })
-            ((UnityEngine.UI.Text)typeof(ShopControl).GetField(f, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(shop)).text = f == "TempAddDiamondInput" ? diamonds.ToString() : "0";
+        Do(c, "set ShopControl TempAddCoinInput 0");
+        Do(c, "set ShopControl TempAddDiamondInput " + diamonds);
+        Do(c, "set ShopControl TempAddCrystalInput 0");
         Do(c, "call ShopControl AddMoney");
         Assert.True(c.Until(() => Player.玩家数据.钻石 == before + diamonds, 5));
     }
@@ -158,6 +157,9 @@ public class MatchJobsTests
                 Assert.False((bool)Get(MessageTipControl.Instance, "isLoading"), "the loading overlay stays up");
             }
             finally { ClientKit.Server.Rng = rng; }
+            // A level needs the ones before it cleared.
+            Do(c, "call " + Ref(pve.mapList[1]) + " OnClick");
+            Assert.Equal("完成<color=#00ff00>1</color>场远征星海", Answer(c));
             var level = pve.mapList[0]._关卡;
             Assert.Equal("新兵营", level.名称);
             Do(c, "call " + Ref(pve.mapList[0]) + " OnClick");

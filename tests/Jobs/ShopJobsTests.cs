@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 using static CollectionJobsTests;
 
@@ -101,13 +100,6 @@ public class ShopJobsTests
         }
     }
 
-    /// Types an amount into one of the GM panel's inputs. The code reads the input's text child;
-    /// the stand-in's InputField has none, so the test writes the text the input shows.
-    static void TypeAmount(string input, int amount)
-    {
-        Engine.FindObject("SceneShop/Canvas/Shop/AddMoney/" + input + "/Text").GetComponent<Text>().text = amount.ToString();
-    }
-
     [Fact]
     public void The_shops_GM_buttons_add_money_give_every_card_three_times_and_unlock_the_pack_that_needs_a_task()
     {
@@ -118,9 +110,9 @@ public class ShopJobsTests
                 OpenShop(c);
                 int coins = c.Record.金钱, diamonds = c.Record.钻石, crystal = c.Record.水晶;
                 c.Do("call ShopControl AddDiomondBtn");
-                TypeAmount("Coin", 1000);
-                TypeAmount("Diamond", 50);
-                TypeAmount("Crystal", 7);
+                c.Do("set ShopControl TempAddCoinInput 1000");
+                c.Do("set ShopControl TempAddDiamondInput 50");
+                c.Do("set ShopControl TempAddCrystalInput 7");
                 c.Do("call ShopControl TempAddBtn");
                 Assert.True(c.Until(() => Shown(c, "ShopControl", "playerCoinText") == (coins + 1000).ToString(), 5));
                 Assert.Equal(new[] { coins + 1000, diamonds + 50, crystal + 7 }, new[] { c.Record.金钱, c.Record.钻石, c.Record.水晶 });

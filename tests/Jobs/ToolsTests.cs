@@ -51,10 +51,8 @@ public class ToolsTests
         {
             Program.Execute("wait 0.2");
             var gm = ClientKit.Find<GMControl>();
-            // The address and account fields are the Texts their input fields show, which `set`
-            // does not type into.
-            gm.IpText.text = "127.0.0.1";
-            gm.GmUserName.text = ClientKit.GmAccount;
+            Program.Execute("set GMControl IpText 127.0.0.1");
+            Program.Execute("set GMControl GmUserName " + ClientKit.GmAccount);
 
             Program.Execute("set GMControl GmPassWord wrong-pass");
             Program.Execute("call GMControl LoginBtn");

@@ -84,7 +84,7 @@ public static class Program
             double next = last + 1.0 / FramesPerSecond - clock.Elapsed.TotalSeconds;
             if (next > 0) Thread.Sleep(TimeSpan.FromSeconds(next));
         }
-        PlayerPrefs.Save();
+        // Saves PlayerPrefs after the objects' OnDestroy, as the engine's Reset does.
         Engine.Quit();
         return 0;
     }

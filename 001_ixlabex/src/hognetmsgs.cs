@@ -484,7 +484,7 @@ namespace ixlabex
 
         public void 增加关卡记录(玩家关卡记录 记录)
         {
-            if (关卡记录.ContainsKey(记录.编号)) return;
+            if (取得关卡记录(记录.编号) != null) return;
             关卡记录列表.Add(记录);
             关卡记录.Add(记录.编号, 记录);
         }

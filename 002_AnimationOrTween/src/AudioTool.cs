@@ -28,6 +28,11 @@ public class AudioTool : MonoBehaviour {
 
     void Awake()
     {
+        if (Instance != null && Instance != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
         Instance = this;
     }
 
@@ -37,6 +42,7 @@ public class AudioTool : MonoBehaviour {
     /// </summary>
     void Start()
     {
+        if (Instance != this) return;
         DontDestroyOnLoad(gameObject);
         Init();
         asBGM.volume = PlayerPrefs.GetFloat("volume", 1f);
@@ -53,6 +59,7 @@ public class AudioTool : MonoBehaviour {
     public static void StopBGM()
     {
         Instance.asBGM.Stop();
+        Instance.nowplayBGM = null;
     }
 
     public static void PlayBGM(string key)
@@ -68,8 +75,7 @@ public class AudioTool : MonoBehaviour {
     public void PlayMusic(string key)
     {
         // The key is remembered before the lookup, so repeating a key returns here, even an
-        // unknown one. StopBGM leaves the key set, so replaying the same key after a stop does
-        // nothing.
+        // unknown one. StopBGM clears the key, so the same key can be played again after a stop.
         if (nowplayBGM == key) return;
         nowplayBGM = key;
         if (!dictBGM.ContainsKey(key)) return;

@@ -97,14 +97,15 @@ public class BattleItem : MonoBehaviour {
 				if (_关卡.挑战需完成的战役编号 > 0)       // 任意战役 小岛胜利次数 < 需要胜利次数 
                 {    
 					玩家战役记录 战役记录 = Player.获取玩家战役记录(_关卡.挑战需完成的战役编号);
+					战役 requiredWar = PveDB.获取战役(_关卡.挑战需完成的战役编号);
 
-					if(战役记录 != null){
+					if(战役记录 != null && requiredWar != null){
 
 						// Each island adds its wins capped at its required count, so extra wins on
 						// one island cannot unlock this one; e.g. 5 wins where 3 are needed adds
 						// 3.
 						foreach(玩家关卡记录 关卡记录_ in 战役记录.关卡记录列表){	
-                            int 完成次数 = Player.当前战役.获取关卡(关卡记录_.编号).完成所需通关次数;
+                            int 完成次数 = requiredWar.获取关卡(关卡记录_.编号).完成所需通关次数;
 							if(关卡记录_.小岛胜利次数 < 完成次数){
 
 								本战役小岛胜利次数 += 关卡记录_.小岛胜利次数;

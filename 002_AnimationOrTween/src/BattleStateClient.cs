@@ -403,12 +403,12 @@ public class BattleStateClient : BattleState
         }
         if (pCindex == this.ClientUISys.本机玩家编号)
         {
-            // 相关卡牌.Name is read even when 相关卡牌 is null; only the icon lookup checks for null.
-            this.ClientUISys.我方异能提示(string.Format(LanguageTool.GetTextByKey("失去卡牌：{0}"), 相关卡牌.Name), 0.5f, icon, 相关卡牌, null, null, 异能提示类型.失去卡牌);
+            // When 相关卡牌 is null, an empty name is shown and no icon is used.
+            this.ClientUISys.我方异能提示(string.Format(LanguageTool.GetTextByKey("失去卡牌：{0}"), 相关卡牌 != null ? 相关卡牌.Name : ""), 0.5f, icon, 相关卡牌, null, null, 异能提示类型.失去卡牌);
         }
         else
         {
-            this.ClientUISys.敌方异能提示(string.Format(LanguageTool.GetTextByKey("失去卡牌：{0}"), 相关卡牌.Name), 0.5f, icon, 相关卡牌, null, null, 异能提示类型.失去卡牌);
+            this.ClientUISys.敌方异能提示(string.Format(LanguageTool.GetTextByKey("失去卡牌：{0}"), 相关卡牌 != null ? 相关卡牌.Name : ""), 0.5f, icon, 相关卡牌, null, null, 异能提示类型.失去卡牌);
         }
 
         yield break;
@@ -420,7 +420,7 @@ public class BattleStateClient : BattleState
         持续时间 -= 0.1f;
         if (type != 异能提示类型.失去卡牌)
         {
-            if (相关卡牌.类型 == 卡牌类型.单位)
+            if (相关卡牌 != null && 相关卡牌.类型 == 卡牌类型.单位)
             {
                 BattleCell thiscell = ClientUISys.CellsGird[触发坐标X, 触发坐标Y];
                 if (当前部署[触发坐标X, 触发坐标Y] != null)

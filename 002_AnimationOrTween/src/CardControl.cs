@@ -570,8 +570,8 @@ public class CardControl : MonoBehaviour
         try
         {
             消息_保存当前套牌 消息对象 = new 消息_保存当前套牌(currentDeckIndex);
-            // The list is sent as it is. cardInDeck may be the same list object as the stored
-            // deck's card list (see ShowCurrentDeck).
+            // The list is sent as it is. cardInDeck is a copy of the stored deck's card list
+            // (see ShowCurrentDeck).
             消息对象.Deck = cardInDeck;
             消息对象.attackValue = mAttackValue;
 
@@ -686,9 +686,9 @@ public class CardControl : MonoBehaviour
             CurrentDeckInfo.Refresh();
 
             currentCardNum = deckInfo.Deck.Count;
-            // cardInDeck now refers to the deck's own list, not a copy. Adding, removing and
-            // sorting below change the locally stored deck directly.
-            cardInDeck = deckInfo.Deck;
+            // cardInDeck is a copy of the deck's list. The stored deck changes only when a save
+            // succeeds.
+            cardInDeck = new List<int>(deckInfo.Deck);
         }
         RefreshDeckInfo();
         RefreshCardAll();
@@ -1402,6 +1402,7 @@ public class CardControl : MonoBehaviour
                 displayDeckList[currentDeckIndex].RefreshDeck(currentDeckIndex, deckresult.deckInfo);
                 玩家本地套牌列表[currentDeckIndex].种族1 = deckresult.deckInfo.种族1;
                 玩家本地套牌列表[currentDeckIndex].种族2 = deckresult.deckInfo.种族2;
+                玩家本地套牌列表[currentDeckIndex].Deck = cardInDeck;
                 玩家本地套牌列表.Add(newDeck);
                 displayDeckList.Add(deck);
                 currentDeckIndex = 玩家本地套牌列表.Count - 1;
@@ -1492,6 +1493,7 @@ public class CardControl : MonoBehaviour
                 玩家本地套牌列表[currentDeckIndex].种族2 = deckresult.deckInfo.种族2;
                 玩家本地套牌列表[currentDeckIndex].Race1Num = deckresult.deckInfo.Race1Num;
                 玩家本地套牌列表[currentDeckIndex].Race2Num = deckresult.deckInfo.Race2Num;
+                玩家本地套牌列表[currentDeckIndex].Deck = cardInDeck;
                 isInDeckFace = true;
                 cardAllList = Player.玩家数据.拥有卡牌;
                 cardInDeck = new List<int>();

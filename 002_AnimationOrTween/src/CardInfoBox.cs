@@ -28,6 +28,7 @@ public class CardInfoBox : MonoBehaviour
     {
         // Stops any slide-in still running so it cannot overwrite the new position.
         StopAllCoroutines();
+        Card.transform.localScale = Vector3.one;
         if (查询位置 == Vector3.zero)
         {
             Card.transform.localPosition = Vector3.zero;

@@ -93,7 +93,7 @@ public class CardPaskCt : MonoBehaviour
 		for (int i = nextindex; i < 5; i++) {
 			Cards [i].transform.localRotation = qae [i];
 		}
-		for (int i = 0; i <= nextindex; i++) {
+		for (int i = 0; i <= nextindex && i < 5; i++) {
 			Cards [i].transform.localRotation = Quaternion.identity;
 		}
 	}

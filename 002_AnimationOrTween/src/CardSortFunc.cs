@@ -17,7 +17,7 @@ public class CardSortFunc : IComparer<CardInfo>
         
         if (x == null && y == null)
         {
-            return 1;
+            return 0;
         }
         if (x == null)
             return -1;

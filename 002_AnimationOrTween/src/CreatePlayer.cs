@@ -62,9 +62,9 @@ public class CreatePlayer : MonoBehaviour
         }
 
         string NameString = inputName.text.ToUpper();
-        // Weights: A–Z, 0–9 and the 0x1100–0x11FF range count 1; 0x4E00–0x9FA5 and 0x3040–0x30FF
-        // count 2. Lower-case letters pass because the name is upper-cased first. Example: "AB"
-        // plus two Han characters = 1+1+2+2 = 6.
+        // Weights: A–Z, 0–9 and the 0x1100–0x11FF and 0xAC00–0xD7A3 ranges count 1; 0x4E00–0x9FA5
+        // and 0x3040–0x30FF count 2. Lower-case letters pass because the name is upper-cased first.
+        // Example: "AB" plus two Han characters = 1+1+2+2 = 6.
         for (int i = 0; i < NameString.Length; i++)
         {
             char NameChar = NameString[i];
@@ -77,7 +77,7 @@ public class CreatePlayer : MonoBehaviour
             {
                 length += 2;
             }
-            else if (NameChar >= 0x1100 && NameChar <= 0x11FF)//韩语
+            else if ((NameChar >= 0x1100 && NameChar <= 0x11FF) || (NameChar >= 0xAC00 && NameChar <= 0xD7A3))//韩语
             {
                 length += 1;
             }

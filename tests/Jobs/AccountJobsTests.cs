@@ -86,6 +86,10 @@ public class AccountJobsTests
             Assert.Equal("您输入的字符中含有敏感词汇，请重新输入", Box());
             Press(c, "okBtn2");
 
+            // Korean syllables are Korean characters too.
+            c.Do("set CreatePlayer inputName 용사의길");
+            Assert.Equal(0, ClientKit.Find<CreatePlayer>().检测角色名合法性());
+
             // Seven Han characters weigh 14 of the 12 allowed: typing loses the last one.
             c.Do("set CreatePlayer inputName 一二三四五六七");
             c.Do("call CreatePlayer 检测角色名变动");

@@ -43,9 +43,9 @@ public class EditPveTournament : MonoBehaviour {
         // The indexer throws KeyNotFoundException when 关卡库索引 has no entry, so the key must already
         // exist before this runs.
         if (活动关卡库[关卡库索引] == null) {
-            // A null library is replaced with an empty list here, but 当前关卡库 keeps the previous
-            // library in this case.
+            // A null library is replaced with an empty list here, and 当前关卡库 is pointed at it.
             活动关卡库[关卡库索引] = new List<活动特殊关卡>();
+            当前关卡库 = 活动关卡库[关卡库索引];
         } else {
             当前关卡库 = 活动关卡库[关卡库索引];
         }

@@ -62,14 +62,14 @@ class EffectToTarget : MonoBehaviour
             }
             else
             {
-                // Types that fly back end at Caster, which for 从目标飞回 is the original target.
-                transform.position = Caster.position;
+                // Types that fly back end at target, which for 从目标飞回 is the original caster.
+                transform.position = target.position;
             }
             return;
         }
         if (方向类型 == 特效方向类型枚举.面向目标)
         {
-            transform.LookAt(transform.position + Vector3.forward, 类型 == 对目标特效类型.直飞向目标 ? target.position : Caster.position);
+            transform.LookAt(transform.position + Vector3.forward, (类型 == 对目标特效类型.直飞向目标 ? target.position : Caster.position) - transform.position);
         }
     }
 

@@ -129,9 +129,9 @@ public class LoadFromServer : MonoBehaviour
         fStream.Close();
         // Written to disk before the check; on a mismatch the same name is downloaded again and
         // the file overwritten.
-        DownloadAssetBundelCallback(GetMd5Hash(md5, wwwBytes));
         www.Dispose();
         currentWWW = null;
+        DownloadAssetBundelCallback(GetMd5Hash(md5, wwwBytes));
     }
     /// <summary>
     /// 判断文件路径是否位于指定文件夹内
@@ -205,6 +205,12 @@ public class LoadFromServer : MonoBehaviour
         Debug.Log("服务器资源配置文件地址：" + path);
         WWW www = new WWW(path);
         yield return www;
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            Debug.LogError("读取服务器资源配置文件出错：" + www.error);
+            www.Dispose();
+            yield break;
+        }
         byte[] buffer = www.bytes;
         string jsonData = System.Text.Encoding.UTF8.GetString(buffer);
         assetFilesConf = JsonReader.Deserialize<AssetFilesInfo>(jsonData);
@@ -324,7 +330,9 @@ public class LoadFromServer : MonoBehaviour
         {
             FileStream fStream = new FileStream(res[i], FileMode.Open);
             // Keyed by hash, so two files with identical content cannot both be added.
-            dic.Add(GetMd5Hash(md5, fStream), res[i]);
+            string hash = GetMd5Hash(md5, fStream);
+            if (!dic.ContainsKey(hash))
+                dic.Add(hash, res[i]);
             fStream.Close();
         }
         return dic;

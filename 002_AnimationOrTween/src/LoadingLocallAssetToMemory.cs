@@ -169,6 +169,8 @@ public class LoadingLocallAssetToMemory : MonoBehaviour
             catch (System.Exception)
             {
                 Debug.LogError("StreamingAssets中的" + fileName + "资源加载错误");
+                doneCount++;
+                iswaitPush = false;
             }
         }
     }

@@ -49,10 +49,12 @@ public class MessageTipControl : MonoBehaviour {
     {
         // New tips are created only while the pool is under 4. After that, the slot at
         // CurrentIndex is reused, overwriting a tip that may still be animating.
+        tipList.RemoveAll(tip => tip == null);
         if (tipList.Count < MaxNum)
         {
             GameObject t = GameObject.Instantiate(Instance.MessageTipPrefab) as GameObject;
             tipList.Add(t.GetComponent<MessageTip>());
+            CurrentIndex = tipList.Count - 1;
         }
         MessageTip temp = tipList[CurrentIndex];
 

@@ -71,13 +71,14 @@ public class Player {
     public static int 获取玩家战役有效胜利次数(int 战役编号) {
         int 返回次数 = 0;
         玩家战役记录 档案记录 = 获取玩家战役记录(战役编号);
-        if (档案记录 != null) {
+        战役 战役配置 = PveDB.获取战役(战役编号);
+        if (档案记录 != null && 战役配置 != null) {
             foreach (玩家关卡记录 item in 档案记录.关卡记录列表) {
-                关卡 关卡配置 = Player.当前战役.获取关卡(item.编号);
+                关卡 关卡配置 = 战役配置.获取关卡(item.编号);
                 if (关卡配置 != null) {
                     // Each stage counts at most its required clears; for example, 5 wins on a
                     // stage needing 3 add 3.
-                    int 最大次数 = Player.当前战役.获取关卡(item.编号).完成所需通关次数;
+                    int 最大次数 = 关卡配置.完成所需通关次数;
                     if (item.胜利次数 < 最大次数) {
                         返回次数 += item.胜利次数;
                     } else {

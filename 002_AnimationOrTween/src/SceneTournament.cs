@@ -975,9 +975,8 @@ public class SceneTournament : MonoBehaviour
             foreach (var award in 当前赛事.tournament.名次奖励)
             {
                 // Assumes 名次奖励 is ordered by rising 最低名次, since the first reward whose lowest rank
-                // covers the player is taken. An unranked 名次 of 0 or less also matches the first
-                // entry.
-                if (赛事奖励记录.名次 <= award.最低名次)
+                // covers the player is taken. An unranked 名次 of 0 or less matches no entry.
+                if (赛事奖励记录.名次 > 0 && 赛事奖励记录.名次 <= award.最低名次)
                 {
                     awardMe = award;
                     break;

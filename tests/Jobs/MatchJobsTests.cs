@@ -253,11 +253,22 @@ public class MatchJobsTests
         {
             c.LogIn("赛手");
             GiveUp(c);
+            var tour = ClientKit.Find<SceneTournament>();
+            // Not yet played today: no place, so no reward.
+            Do(c, "call GameMain EnterTourments");
+            Assert.True(c.Until(() => Engine.FindComponents<Tournament>().Any(t => !Engine.IsBlank(t) && t.tournament != null), 5), "no tournament list");
+            Do(c, "call " + Ref(Find<Tournament>(t => t.tournament.编号 == 1)) + " OnClick");
+            Do(c, "call SceneTournament ShowBonus");
+            string none = LanguageTool.GetTextByKey("我的奖励") + " <color=#00FF00>" + LanguageTool.GetTextByKey("无") + "</color>";
+            Assert.True(c.Until(() => tour.textMyBonus.text == none, 5), tour.textMyBonus.text);
+            Do(c, "call SceneTournament HideBonus");
+            Do(c, "call SceneTournament HideTournamentList");
+
             // Today so far in 恶魔冲击: one win and two of its three losses.
             var now = DateTime.Now;
             ClientKit.Server.FindAccount(c.Account).TournamentRecords.Add(new 玩家赛事记录 { uid = 1, 赛事ID = 1, 参赛年份 = now.Year, 参赛月份 = now.Month, 参赛日期 = now.Day, 获胜场次 = 1, 失败场次 = 2 });
-            var tour = ClientKit.Find<SceneTournament>();
             Do(c, "call GameMain EnterTourments");
+            Assert.True(c.Until(() => !tour.imageSync.gameObject.activeSelf, 5), "no tournament data");
             Assert.True(c.Until(() => Engine.FindComponents<Tournament>().Any(t => !Engine.IsBlank(t) && t.tournament != null), 5), "no tournament list");
             Do(c, "call " + Ref(Find<Tournament>(t => t.tournament.编号 == 1)) + " OnClick");
             Do(c, "call SceneTournament HideRule");

@@ -1018,7 +1018,9 @@ public class ShopControl : MonoBehaviour
 
         for (int i = 0; i < payItemList.Count; i++)
         {
-            payItemList[i].Refresh(itemData[i]);
+            payItemList[i].gameObject.SetActive(i < itemData.Length);
+            if (i < itemData.Length)
+                payItemList[i].Refresh(itemData[i]);
         }
 
         MessageTipControl.Instance.EndLoading();

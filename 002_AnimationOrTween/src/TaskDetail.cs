@@ -135,6 +135,7 @@ public class TaskDetail : MonoBehaviour
         {
             finshCount = taskNeedCount;
         }
+        taskBtn.interactable = true;
         if (finshCount >= taskNeedCount)//任务完成，可领取奖励
         {
             // Progress is clamped to the target, so 7 of 5 shows "5 / 5" and a full slider.

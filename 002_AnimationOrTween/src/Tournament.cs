@@ -115,6 +115,7 @@ public class Tournament : MonoBehaviour {
             // The win-count lock overrides the greyed-out material chosen above.
             if (tournament.编号 == 3)//真理之路活动
             {
+                this.真理之路胜利次数 = 0;
                 //获取章节一的战役进度
                 var record = Player.获取玩家战役记录(1);
                 if (record != null)

@@ -51,8 +51,8 @@ public class UcSystem : MonoBehaviour
             roleId = Player.playerID.ToString(),
             roleName = Player.玩家数据.名称,
             roleLevel = Player.获取玩家段位().ToString(),
-            roleCTime = (Player.玩家数据.角色创建时间.Ticks / 100000000).ToString(),
-            roleLevelMTime = (Player.玩家数据.角色等级变化时间.Ticks / 100000000).ToString(),
+            roleCTime = ((Player.玩家数据.角色创建时间 - new System.DateTime(1970, 1, 1)).Ticks / System.TimeSpan.TicksPerSecond).ToString(),
+            roleLevelMTime = ((Player.玩家数据.角色等级变化时间 - new System.DateTime(1970, 1, 1)).Ticks / System.TimeSpan.TicksPerSecond).ToString(),
             zoneId = "1",
             zoneName = "UC服"
         };

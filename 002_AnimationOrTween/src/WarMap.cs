@@ -661,7 +661,7 @@ public class WarMap : MonoBehaviour
             {
                 // Section effects are given the tween's duration so they finish together with the
                 // scroll.
-                wmi.PlayUnlockEffect(tp.duration);
+                wmi.PlayUnlockEffect(tp != null ? tp.duration : 1f);
             }
         }
         goBattleBonus.SetActive(false);

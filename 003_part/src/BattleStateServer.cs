@@ -864,7 +864,7 @@ public class BattleStateServer : BattleState
 
                         if (同列我方 != null)
                         {
-                            投放价值 -= Math.Min(Math.Max((float)(Math.Max(0, 同列我方.数据.攻击) / (uCardMod.数据.生命 + Math.Max(0, uCardMod.数据.护甲) + Math.Max(uCardMod.数据.普攻护甲 ,0))), 0), 1) * (uCardMod.单位每回合价值 + uCardMod.数据.攻击 + uCardMod.数据.生命 * 0.2f);
+                            投放价值 -= Math.Min(Math.Max(((float)Math.Max(0, 同列我方.数据.攻击) / (uCardMod.数据.生命 + Math.Max(0, uCardMod.数据.护甲) + Math.Max(uCardMod.数据.普攻护甲 ,0))), 0), 1) * (uCardMod.单位每回合价值 + uCardMod.数据.攻击 + uCardMod.数据.生命 * 0.2f);
                             投放价值 += Math.Min(Math.Max((uCardMod.进场_核算对面单位价值+uCardMod.数据.攻击) / (同列我方.数据.生命 + Math.Max(0, 同列我方.数据.护甲) + Math.Max(同列我方.数据.普攻护甲, 0)), -1), 1) *同列我方.单位每回合价值;//这里应该加一个不可被攻击 让价值
                         }
                         #region 程序驱动版AI
@@ -1172,7 +1172,7 @@ public class BattleStateServer : BattleState
         {
             替代下一层伤害 += Math.Max(0, 同列敌军威胁[j] - 后排护甲);
         }
-        return Math.Min((float)(替代下一层伤害 / 后排hp),1) * 后排价值 - Math.Min((float)(实际伤害 / 前排HP),1) * 前排价值;
+        return Math.Min((float)替代下一层伤害 / 后排hp,1) * 后排价值 - Math.Min((float)实际伤害 / 前排HP,1) * 前排价值;
     }
     public override void 己方结束阶段处理()
     {

@@ -107,7 +107,7 @@ public class dCard_Other
     /// <summary>
     /// Defaults to 1 and is exposed as 抽卡概率倍率. Tag 21 sits beside the version tag.
     /// </summary>
-    [ProtoMember(21)]
+    [ProtoMember(21, IsRequired = true)]
     private float weight = 1f;//出卡概率倍率
 
     public float 抽卡概率倍率

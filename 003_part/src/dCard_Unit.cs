@@ -186,7 +186,7 @@ public class dCard_Unit
     /// <summary>
     /// Defaults to 1 and is serialized at tag 21. It is exposed through 抽卡概率倍率.
     /// </summary>
-    [ProtoMember(21)]
+    [ProtoMember(21, IsRequired = true)]
     private float weight = 1f;//卡池概率倍率
 
     public float 抽卡概率倍率

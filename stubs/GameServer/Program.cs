@@ -1,6 +1,6 @@
 // Stand-in for the game's server: the console program. Starts a GameServer on 127.0.0.1 (gate
 // port ixlabex.Global.GATE_SERVER_PORT, GM port Global.GM管理端口, or --port / --gm-port) with the
-// client's data (002_AnimationOrTween/StreamingAssets and Resources), then calls Tick with the real
+// client's data (AnimationOrTween/StreamingAssets and Resources), then calls Tick with the real
 // elapsed seconds about every 20 ms until Ctrl+C (or SIGTERM). Settings: GM_ACCOUNT, GM_PASSWORD,
 // PVP_OPEN_HOURS.
 using System;

@@ -115,7 +115,7 @@ namespace UnityEngine
         /// object is destroyed (OnDisable/OnDestroy run) as Reset does.
         public static void Quit() { RunMessage("OnApplicationQuit"); Reset(); }
 
-        // Paths. Defaults: the client folder 002_AnimationOrTween (found by walking up from the
+        // Paths. Defaults: the client folder AnimationOrTween (found by walking up from the
         // current directory or the app's base directory) stands for Application.dataPath; its
         // Resources and StreamingAssets subfolders are used unless set; persistent data goes under
         // the user's local application data folder.
@@ -223,8 +223,8 @@ namespace UnityEngine
             foreach (var start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
                 for (var d = new DirectoryInfo(start); d != null; d = d.Parent)
                 {
-                    if (d.Name == "002_AnimationOrTween") return d.FullName;
-                    var c = Path.Combine(d.FullName, "002_AnimationOrTween");
+                    if (d.Name == "AnimationOrTween") return d.FullName;
+                    var c = Path.Combine(d.FullName, "AnimationOrTween");
                     if (Directory.Exists(c)) return c;
                 }
             return Directory.GetCurrentDirectory();

@@ -41,7 +41,7 @@ public static class ClientScenes
     };
 
     /// Sets the paths and registers every scene and prefab with the engine stand-in. The data
-    /// and streaming-assets folders are the client's (002_AnimationOrTween/Resources and
+    /// and streaming-assets folders are the client's (AnimationOrTween/Resources and
     /// /StreamingAssets, found by the stand-in); persistent data goes to the given folder, by
     /// default "cardgame-player" under the system temp folder.
     public static void Register(string persistentDataPath = null)

@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The shipped data files (002_AnimationOrTween/Resources and /StreamingAssets) read through the
+/// The shipped data files (AnimationOrTween/Resources and /StreamingAssets) read through the
 /// client's own loaders, and everything a card, buff, effect or level names resolves.
 /// </summary>
 public class DataFilesTests

@@ -67,7 +67,7 @@ public class BattleStateClient : BattleState
             return;
         }
         Network.Instance.Client.SendMsg<ixlabex.ProtoMsg<string, List<int>>>(
-            (ixlabex.MsgType)10002,
+            ixlabex.MsgType.C2S_进入房间,
             new ixlabex.ProtoMsg<string, List<int>>(Player.玩家数据.名称, Player.玩家数据.套牌列表[Player.当前套牌编号].Deck));
         已发送确定进入房间消息 = true;
 

@@ -506,7 +506,7 @@ public class CardControl : MonoBehaviour
             {
                 isGetAddDeckCallback = false;
                 消息_新建套牌 data = new 消息_新建套牌(LanguageTool.GetTextByKey("未命名卡组") + NewDeckIndex);
-                Network.Instance.Client.SendMsg<消息_新建套牌>((MsgType)10015, data);
+                Network.Instance.Client.SendMsg<消息_新建套牌>(MsgType.C2S_新建套牌, data);
                 MessageTipControl.Instance.BeginLoading();
             }
         }
@@ -542,7 +542,7 @@ public class CardControl : MonoBehaviour
         try
         {
             消息_删除当前套牌 消息对象 = new 消息_删除当前套牌(currentDeckIndex, 玩家本地套牌列表[currentDeckIndex].名称);
-            Network.Instance.Client.SendMsg<消息_删除当前套牌>((MsgType)10019, 消息对象);
+            Network.Instance.Client.SendMsg<消息_删除当前套牌>(MsgType.C2S_删除当前套牌, 消息对象);
             MessageTipControl.Instance.BeginLoading();
         }
         catch (Exception)
@@ -599,11 +599,11 @@ public class CardControl : MonoBehaviour
             // CopyDeckCallback and SaveDeckCallback.
             if (isCopy)
             {
-                Network.Instance.Client.SendMsg<消息_保存当前套牌>((MsgType)10016, 消息对象);
+                Network.Instance.Client.SendMsg<消息_保存当前套牌>(MsgType.C2S_复制套牌, 消息对象);
             }
             else
             {
-                Network.Instance.Client.SendMsg<消息_保存当前套牌>((MsgType)10018, 消息对象);
+                Network.Instance.Client.SendMsg<消息_保存当前套牌>(MsgType.C2S_保存当前套牌, 消息对象);
             }
 
             MessageTipControl.Instance.BeginLoading();
@@ -653,7 +653,7 @@ public class CardControl : MonoBehaviour
         {
             消息_修改套牌名 msg = new 消息_修改套牌名(name, deckIndex);
 
-            Network.Instance.Client.SendMsg<消息_修改套牌名>((MsgType)10017, msg);
+            Network.Instance.Client.SendMsg<消息_修改套牌名>(MsgType.C2S_修改套牌名, msg);
             MessageTipControl.Instance.BeginLoading();
         }
         catch (Exception)

@@ -378,7 +378,7 @@ public class Network {
     {
         if (client == null) return;
 
-        MsgType msgType = (MsgType)0;
+        MsgType msgType = MsgType.none;
         byte[] data = client.RecMsg(out msgType);
         if (data == null) return;
 

@@ -54,9 +54,9 @@ public class Title : MonoBehaviour
             return;
         }
 
-        Network.注册消息 ((MsgType)18, new Network.DelegateMsg(消息处理_查询角色数据结果));
-        Network.注册消息 ((MsgType)15, new Network.DelegateMsg (消息处理_账号注册结果));
-        Network.注册消息 ((MsgType)16, new Network.DelegateMsg (消息处理_账号登录结果));
+        Network.注册消息 (MsgType.S2C_查询玩家数据结果, new Network.DelegateMsg(消息处理_查询角色数据结果));
+        Network.注册消息 (MsgType.S2C_账号注册结果, new Network.DelegateMsg (消息处理_账号注册结果));
+        Network.注册消息 (MsgType.S2C_账号登录结果, new Network.DelegateMsg (消息处理_账号登录结果));
 
         Global.Account = PlayerPrefs.GetString("Account",string.Empty);
         inputLoginAccount.text = Global.Account;
@@ -132,8 +132,8 @@ public class Title : MonoBehaviour
 
     void OnDestroy ()
 	{
-        Network.注销消息((MsgType)17);
-        Network.注销消息((MsgType)18);
+        Network.注销消息(MsgType.S2C_重连握手结果);
+        Network.注销消息(MsgType.S2C_查询玩家数据结果);
     }
 
 	void Update ()
@@ -261,7 +261,7 @@ public class Title : MonoBehaviour
 		m.游戏大版本号 = ixlabex.Global.游戏大版本号;
 		m.游戏中版本号 = ixlabex.Global.游戏中版本号;
 		m.游戏小版本号 = ixlabex.Global.游戏小版本号;
-		Network.Instance.Client.SendMsg<消息_账号注册> ((MsgType)10005, m);
+		Network.Instance.Client.SendMsg<消息_账号注册> (MsgType.C2S_账号注册, m);
 	}
 
 	void OnRegisterConnectError (object data)
@@ -366,7 +366,7 @@ public class Title : MonoBehaviour
 		m.游戏大版本号 = ixlabex.Global.游戏大版本号;
 		m.游戏中版本号 = ixlabex.Global.游戏中版本号;
 		m.游戏小版本号 = ixlabex.Global.游戏小版本号;
-		Network.Instance.Client.SendMsg<消息_账号登录> ((MsgType)10006, m);
+		Network.Instance.Client.SendMsg<消息_账号登录> (MsgType.C2S_账号登录, m);
 	}
 
 	void OnLoginConnectError (object data)

@@ -37,7 +37,7 @@ public class LoadingLocallAssetToMemory : MonoBehaviour
             {
                 iswaitPush = true;
                 AssetBundleNote note = notesQueue.Dequeue();
-                ABC(note);
+                LoadAssetBundle(note);
             }
             //如果等待添加
             if (iswaitPush == true)
@@ -78,9 +78,9 @@ public class LoadingLocallAssetToMemory : MonoBehaviour
         totalCount = assetFilesConf.Notes.Length;
 
         //压入缓冲队列
-        foreach (var VARIABLE in assetFilesConf.Notes)
+        foreach (var note in assetFilesConf.Notes)
         {
-            notesQueue.Enqueue(VARIABLE);
+            notesQueue.Enqueue(note);
         }
         isBeginLoading = true;
 
@@ -88,7 +88,7 @@ public class LoadingLocallAssetToMemory : MonoBehaviour
     }
 
     //加载
-    private void ABC(AssetBundleNote note)
+    private void LoadAssetBundle(AssetBundleNote note)
     {
         //从本地Documents优先加载
         if (LoadAssetBundleAtDocuments(note.name) == false)
@@ -137,9 +137,9 @@ public class LoadingLocallAssetToMemory : MonoBehaviour
                 CustomResources.AddSpriteToPool(sprites[i].name, sprites[i]);
             for (int i = 0; i < go.Length; i++)
                 CustomResources.AddPrefabToPool(go[i].name, go[i]);
-            foreach (var VARIABLE in audioClip)
+            foreach (var clip in audioClip)
             {
-                CustomResources.AddAudioClipToPool(VARIABLE.name,VARIABLE);
+                CustomResources.AddAudioClipToPool(clip.name,clip);
             }
         }
         createRequest = null;

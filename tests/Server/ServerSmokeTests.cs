@@ -8,7 +8,7 @@ using System.Threading;
 using ixlabex;
 using Xunit;
 
-/// <summary>Issue 8 smoke test: the game server stand-in answers a login and a character creation over loopback.</summary>
+/// <summary>Smoke test: the game server stand-in answers a login and a character creation over loopback.</summary>
 public class ServerSmokeTests
 {
     static int FreePort()

@@ -43,12 +43,10 @@ public class EditPveTournament : MonoBehaviour {
         // The indexer throws KeyNotFoundException when 关卡库索引 has no entry, so the key must already
         // exist before this runs.
         if (活动关卡库[关卡库索引] == null) {
-            // A null library is replaced with an empty list here, and 当前关卡库 is pointed at it.
+            // A null library is replaced with an empty list, which 当前关卡库 then points at.
             活动关卡库[关卡库索引] = new List<活动特殊关卡>();
-            当前关卡库 = 活动关卡库[关卡库索引];
-        } else {
-            当前关卡库 = 活动关卡库[关卡库索引];
         }
+        当前关卡库 = 活动关卡库[关卡库索引];
         for (int i = 0; i < list.Length; i++) {
             if (!活动关卡库[关卡库索引].Contains(list[i]._关卡)) {
                 活动关卡库[关卡库索引].Add(list[i]._关卡);

@@ -56,15 +56,8 @@ class EffectToTarget : MonoBehaviour
                 动画控制器.SetTrigger("End");
             }
 
-            if (类型 == 对目标特效类型.直飞向目标)
-            {
-                transform.position = target.position;
-            }
-            else
-            {
-                // Types that fly back end at target, which for 从目标飞回 is the original caster.
-                transform.position = target.position;
-            }
+            // Every flying type ends at target, which for 从目标飞回 is the original caster.
+            transform.position = target.position;
             return;
         }
         if (方向类型 == 特效方向类型枚举.面向目标)

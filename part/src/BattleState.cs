@@ -282,9 +282,9 @@ public abstract class BattleState
             {
                 for (int y = 0; y < 3; y++)
                 {
-                    // This registers on all nine cells of the unit's own half, including the
-                    // unit's own cell.
-                    触发效应容器容器表[(X < 3 ? 0 : 3) + x, y].注册(效果.效应_敌军, In, UT);
+                    // This registers on all nine cells of the opposite half, as 效应_对面横排敌军
+                    // does for one row.
+                    触发效应容器容器表[(X < 3 ? 3 : 0) + x, y].注册(效果.效应_敌军, In, UT);
                 }
             }
         }
@@ -324,10 +324,10 @@ public abstract class BattleState
         }
         if (!string.IsNullOrEmpty(效果.效应_四周8格友军))
         {
-            // The 3×3 neighbourhood is clipped to the board. It is not limited to one half, so it
-            // can reach across the centre line.
+            // The 3×3 neighbourhood is clipped to the unit's own half, so it never reaches across
+            // the centre line.
             for (int x = X - 1; x < X + 2; x++)
-                if (x >= 0 && x <= 5)
+                if (x >= (X < 3 ? 0 : 3) && x <= (X < 3 ? 2 : 5))
                 {
                     for (int y = Y - 1; y < Y + 2; y++)
                         if (y >= 0 && y <= 2)
@@ -2097,9 +2097,17 @@ public abstract class BattleState
                 return 复活数目;
             }
 
+            // Each revived unit takes a free cell: (X, Y) first, then the nearest free cell on
+            // that half (寻找对应空格 mirrors the cell it is given).
+            Vect 空格 = 寻找对应空格(5 - X, Y);
+            if (空格 == null)
+            {
+                return 复活数目;
+            }
+
             int j = RD.Next(死亡列表.Count);
 
-            生成战场单位(死亡列表[j], X, Y, 结算点延迟);
+            生成战场单位(死亡列表[j], 空格.X, 空格.Y, 结算点延迟);
 
             死亡列表.RemoveAt(j);
             复活数目++;
@@ -2313,6 +2321,7 @@ public abstract class BattleState
         foreach (UnitBuffMod bb in ut.Buff列表)
         {
             st.添加BUF(bb);
+            注册触发事件(bb.添加触发效应, st.X, st.Y, st);
         }
         // The clone copies the buffs, then takes the source's current life, and keeps a separate
         // copy of the one-shot history.

@@ -1807,21 +1807,25 @@ using System.Linq;
                 }
             }
             #region 系列卡
+            // The trigger cell, yielded here, is the last entry of 影响格; 自身 keeps it out of the
+            // count and the pick below.
+            int 自身 = 0;
             if (影响阵营.敌方_加自身 == 阵营 || 影响阵营.我方_加自身 == 阵营)
             {
                 if (!仅空格 || st.当前部署[this.触发坐标X, this.触发坐标Y] == null)
                 {
                     影响格.Add(new Vect(this.触发坐标X, this.触发坐标Y));
+                    自身 = 1;
                     yield return new Vect(this.触发坐标X, this.触发坐标Y);
                 }
             }
             if (影响格.Count == 0) yield break;            
             // For 全部 the count is left at the number of cells, so every cell is returned.
-            int 让随机数大于0 = this.计算随机次数(方式, st, 影响格.Count);
-            if (让随机数大于0 > 影响格.Count) { 让随机数大于0 = 影响格.Count; }
-            if (影响格.Count == 让随机数大于0)
+            int 让随机数大于0 = this.计算随机次数(方式, st, 影响格.Count - 自身);
+            if (让随机数大于0 > 影响格.Count - 自身) { 让随机数大于0 = 影响格.Count - 自身; }
+            if (影响格.Count - 自身 == 让随机数大于0)
             {
-                for (int i = 0; i < 影响格.Count; ++i)
+                for (int i = 0; i < 影响格.Count - 自身; ++i)
                 {
                     yield return 影响格[i];
                 }
@@ -1829,6 +1833,7 @@ using System.Linq;
             }
             List<Vect> g2 = new List<Vect>();
             foreach (var g in 影响格) { g2.Add(g); }
+            g2.RemoveRange(g2.Count - 自身, 自身);
             // In random modes 影响格 is rebuilt to hold only the picked cells. For 全部 it keeps every
             // candidate.
             if (方式 != 范围使用方式.全部)

@@ -92,6 +92,71 @@ public class RulesTests
     }
 
     [Fact]
+    public void An_enemy_ability_registers_on_the_opposite_half_and_a_neighbour_ability_stays_on_its_own_half()
+    {
+        RulesKit.Use(RulesKit.Unit(81, 1, 0, 5, new 绑定触发效果 { 效应_敌军 = "敌军" }), RulesKit.Unit(82, 1, 0, 5, new 绑定触发效果 { 效应_四周8格友军 = "四周" }),
+            RulesKit.Effect("敌军", 单位异能触发时机.单位_回合结束, 效应类型.加攻击, 效应范围.所在格, 影响阵营.敌方, 1),
+            RulesKit.Effect("四周", 单位异能触发时机.单位_攻击前, 效应类型.加攻击, 效应范围.所在格, 影响阵营.我方, 1));
+        var room = RulesKit.Room(Deck(81), Deck(81), out _);
+        room.生成战场单位(81, 1, 1, 0);
+        room.生成战场单位(82, 3, 1, 0);
+        for (int x = 0; x < 6; x++)
+            for (int y = 0; y < 3; y++)
+            {
+                Assert.Equal(x >= 3 ? 1 : 0, room.触发效应容器容器表[x, y].Dic[单位异能触发时机.单位_回合结束].Count);
+                Assert.Equal(x >= 3 && x <= 4 && !(x == 3 && y == 1) ? 1 : 0, room.触发效应容器容器表[x, y].Dic[单位异能触发时机.单位_攻击前].Count);
+            }
+    }
+
+    [Fact]
+    public void A_cell_effect_on_its_side_plus_itself_hits_the_trigger_cell_once()
+    {
+        RulesKit.Use(RulesKit.Unit(10, 买不起, 0, 5), RulesKit.Unit(83, 1, 0, 10, new 绑定触发效果 { 效应_自身l = "落石" }),
+            RulesKit.Effect("落石", 单位异能触发时机.单位_登场阶段, 效应类型.坠落伤害, 效应范围.竖排, 影响阵营.我方_加自身, 2));
+        var room = RulesKit.Room(Deck(10), Deck(83), out var link);
+        RulesKit.Run(room, link, (r, me, l) =>
+        {
+            l.Push(MsgType.C2S_使用卡牌, new 卡牌使用方案(83, me.CardInHand.Keys.First(), r.回合数, 3, 1, true));
+            l.Push(MsgType.C2S_结束部署, 1);
+        }, r => RoundStarted(r, 2));
+
+        Assert.Equal(8, room.当前部署[3, 1].数据.生命);
+    }
+
+    [Fact]
+    public void A_revive_of_two_puts_each_unit_on_a_free_cell_and_a_clone_keeps_the_abilities_of_its_buffs()
+    {
+        var buff = new UnitBuffMod { ID = 1, 数据 = new UnitData(), 添加触发效应 = new 绑定触发效果 { 效应_自身l = "回合加攻" } };
+        RulesKit.Use(RulesKit.Unit(10, 买不起, 0, 5), RulesKit.Unit(11, 买不起, 0, 5), buff,
+            RulesKit.Unit(84, 1, 0, 5, new 绑定触发效果 { 效应_自身l = "复活" }),
+            RulesKit.Unit(85, 1, 0, 5, new 绑定触发效果 { 效应_自身l = "加护", 效应_自身2 = "复制" }),
+            RulesKit.Effect("复活", 单位异能触发时机.单位_登场阶段, 效应类型.复活本轮死亡友军, 效应范围.前方, 影响阵营.我方, 2),
+            RulesKit.Effect("加护", 单位异能触发时机.单位_登场阶段, 效应类型.加BUFF, 效应范围.所在格, 影响阵营.我方, 1),
+            RulesKit.Effect("复制", 单位异能触发时机.单位_登场阶段, 效应类型.复制目标_到场上, 效应范围.所在格, 影响阵营.我方, 0),
+            RulesKit.Effect("回合加攻", 单位异能触发时机.单位_回合结束, 效应类型.加攻击, 效应范围.所在格, 影响阵营.我方, 1));
+        var revive = RulesKit.Room(Deck(10), Deck(84), out var link);
+        RulesKit.Run(revive, link, (r, me, l) =>
+        {
+            r.本轮各方死亡单位[1] = new List<int> { 10, 11 };
+            l.Push(MsgType.C2S_使用卡牌, new 卡牌使用方案(84, me.CardInHand.Keys.First(), r.回合数, 4, 1, true));
+            l.Push(MsgType.C2S_结束部署, 1);
+        }, r => RoundStarted(r, 2));
+        var mine = new List<int>();
+        foreach (var u in revive.当前部署) if (u != null && u.X >= 3) mine.Add(u.ID);
+        Assert.Equal(new[] { 10, 11, 84 }, mine.OrderBy(id => id));
+
+        var clone = RulesKit.Room(Deck(10), Deck(85), out link);
+        RulesKit.Run(clone, link, (r, me, l) =>
+        {
+            l.Push(MsgType.C2S_使用卡牌, new 卡牌使用方案(85, me.CardInHand.Keys.First(), r.回合数, 4, 1, true));
+            l.Push(MsgType.C2S_结束部署, 1);
+        }, r => r.当前部署[1, 1] != null);
+        var copy = clone.当前部署[1, 1];
+        Assert.Single(copy.Buff列表);
+        Assert.Contains(clone.触发效应容器容器表[1, 1].Dic[单位异能触发时机.单位_回合结束], t => t.所属 == copy);
+    }
+
+    [Fact]
     public void An_effect_taking_as_many_targets_as_own_units_counts_units_not_attack()
     {
         RulesKit.Use(RulesKit.Unit(10, 买不起, 0, 5), RulesKit.Unit(71, 买不起, 0, 5),

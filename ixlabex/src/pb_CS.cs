@@ -769,7 +769,8 @@ namespace ixlabex
 					this.baseSocket.Close();
 				}
 				// The old socket is closed and both queues are cleared. Frames that were queued or
-				// received for the previous connection are dropped, not carried over.
+				// received for the previous connection are dropped, not carried over, and so is a
+				// message that was still being received.
 				this.baseSocket = s;
 				this.baseSocket.Blocking = false;
 				this.isValid = true;
@@ -780,6 +781,7 @@ namespace ixlabex
 				lock (this.queueRecvMsgs)
 				{
 					this.queueRecvMsgs.Clear();
+					this.curRecvMsg = null;
 				}
 			}
 			catch (Exception)

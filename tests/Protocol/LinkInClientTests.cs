@@ -40,4 +40,30 @@ public class LinkInClientTests
         Assert.Equal(MsgType.S2C_账号登录结果, back);
         Assert.Equal(new byte[] { 0x08, 0x00 }, body);
     }
+
+    [Fact]
+    public void A_new_socket_drops_the_message_half_received_on_the_old_one()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        var old = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+        old.Connect(IPAddress.Loopback, port);
+        var server = new LinkInClient(listener.AcceptSocket());
+        var head = new byte[] { 12, 0, 0, 0, 1, 2, 3 };
+        System.BitConverter.GetBytes((ushort)MsgType.C2S_账号登录).CopyTo(head, 2);
+        old.Send(head);
+        Thread.Sleep(200);
+        MsgType type;
+        Assert.Null(server.RecMsg(out type));
+
+        var client = new LinkInClient(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+        client.baseSocket.Connect(IPAddress.Loopback, port);
+        server.SetSocket(listener.AcceptSocket());
+        listener.Stop();
+        client.SendMsg(MsgType.C2S_心跳检测消息响应, new 消息_心跳检测("新", 2));
+        var body = Wait(() => server.RecMsg(out type));
+        Assert.Equal(MsgType.C2S_心跳检测消息响应, type);
+        Assert.Equal("新", ProtoBuf.Serializer.Deserialize<消息_心跳检测>(new System.IO.MemoryStream(body)).测试文本);
+    }
 }

@@ -1255,30 +1255,33 @@ public class BattleUI_Sys : MonoBehaviour
         {
             foreach (GameObject g in PVEHides)
             { g.SetActive(true); }
-            P1RANK.text = pcd.p0段位.ToString();
-            P2RANK.text = pcd.p1段位.ToString();
+            // P1 widgets show the local seat and P2 the other, as the names above.
+            P1RANK.text = (index == 0 ? pcd.p0段位 : pcd.p1段位).ToString();
+            P2RANK.text = (index == 0 ? pcd.p1段位 : pcd.p0段位).ToString();
+            种族枚举 本地种族1 = index == 0 ? pcd.p0种族1 : pcd.p1种族1, 本地种族2 = index == 0 ? pcd.p0种族2 : pcd.p1种族2;
+            种族枚举 敌对种族1 = index == 0 ? pcd.p1种族1 : pcd.p0种族1, 敌对种族2 = index == 0 ? pcd.p1种族2 : pcd.p0种族2;
 
-            if (pcd.p0种族1 != 种族枚举.无)
+            if (本地种族1 != 种族枚举.无)
             {
-                P1种族1.sprite = CustomResources.GetSpriteByName("btn_race_img" + (int)pcd.p0种族1 + "_L");
+                P1种族1.sprite = CustomResources.GetSpriteByName("btn_race_img" + (int)本地种族1 + "_L");
             }
             else
                 P1种族1.gameObject.SetActive(false);
-            if (pcd.p0种族2 != 种族枚举.无)
+            if (本地种族2 != 种族枚举.无)
             {
-                P1种族2.sprite = CustomResources.GetSpriteByName("btn_race_img" + (int)pcd.p0种族2 + "_L");
+                P1种族2.sprite = CustomResources.GetSpriteByName("btn_race_img" + (int)本地种族2 + "_L");
             }
             else
                 P1种族2.gameObject.SetActive(false);
-            if (pcd.p1种族1 != 种族枚举.无)
+            if (敌对种族1 != 种族枚举.无)
             {
-                P2种族1.sprite = CustomResources.GetSpriteByName("btn_race_img" + (int)pcd.p1种族1 + "_L");
+                P2种族1.sprite = CustomResources.GetSpriteByName("btn_race_img" + (int)敌对种族1 + "_L");
             }
             else
                 P2种族1.gameObject.SetActive(false);
-            if (pcd.p1种族2 != 种族枚举.无)
+            if (敌对种族2 != 种族枚举.无)
             {
-                P2种族2.sprite = CustomResources.GetSpriteByName("btn_race_img" + (int)pcd.p1种族2 + "_L");
+                P2种族2.sprite = CustomResources.GetSpriteByName("btn_race_img" + (int)敌对种族2 + "_L");
             }
             else
                 P2种族2.gameObject.SetActive(false);

@@ -32,7 +32,8 @@ public class GMLogin : MonoBehaviour {
 
 	/// <summary>
 	/// Stops with a fatal prompt if PveDB fails to load or no cards were read, before any SDK event
-	/// is registered. The UC login button stays hidden until the SDK reports that init succeeded.
+	/// is registered. The UC login button stays hidden until the SDK reports that init succeeded, or
+	/// shows at once when the SDK was initialised before.
 	/// </summary>
 	void Start () {
         UITool.isReset = true;
@@ -62,6 +63,7 @@ public class GMLogin : MonoBehaviour {
         }
         Network.注册消息(MsgType.S2C_查询玩家数据结果, 消息处理_查询角色数据结果);
         Network.注册消息(MsgType.S2C_账号登录结果, 消息处理_账号登录结果);
+        Network.注册消息(MsgType.S2C_账号注册结果, 消息处理_账号注册结果);
         Global.Account = UnityEngine.PlayerPrefs.GetString("Account", string.Empty);
         inputLoginAccount.text = Global.Account;
 
@@ -96,6 +98,7 @@ public class GMLogin : MonoBehaviour {
         {
             UCGameSdk.initSDK(UCConfig.debugMode, UCConfig.logLevel, UCConfig.gameid, UCConfig.serverid, UCConfig.orientation, UCConfig.enablePayHistory, UCConfig.enableLogout);
         }
+        else UcInit_Success(null);// 回到登录界面时SDK已初始化，直接显示登录按钮
 	}
 
     /// <summary>
@@ -127,6 +130,8 @@ public class GMLogin : MonoBehaviour {
     void OnUcLoginSuccess(object data)
     {
         textPrompt.text = "正在登录...";
+        PRITALIAEventDispatch.UnregisterEvent("OnConnect", OnRegisterConnect);
+        PRITALIAEventDispatch.UnregisterEvent("ConnectError", OnRegisterConnectError);
         PRITALIAEventDispatch.UnregisterEvent("OnConnect",OnLoginConnect);
         PRITALIAEventDispatch.UnregisterEvent("ConnectError", OnLoginConnectError);
         PRITALIAEventDispatch.RegisterEvent("OnConnect", OnLoginConnect);
@@ -135,11 +140,12 @@ public class GMLogin : MonoBehaviour {
     }
 
     /// <summary>
-    /// Stops delivery of the login and player-data replies once this screen is gone.
+    /// Stops delivery of the login, register and player-data replies once this screen is gone.
     /// </summary>
     void OnDestroy()
     {
         Network.注销消息(MsgType.S2C_账号登录结果);
+        Network.注销消息(MsgType.S2C_账号注册结果);
         Network.注销消息(MsgType.S2C_查询玩家数据结果);
     }
 
@@ -268,7 +274,89 @@ public class GMLogin : MonoBehaviour {
 
         PRITALIAEventDispatch.UnregisterEvent("OnConnect", OnLoginConnect);
         PRITALIAEventDispatch.UnregisterEvent("ConnectError", OnLoginConnectError);
+        PRITALIAEventDispatch.UnregisterEvent("OnConnect", OnRegisterConnect);
+        PRITALIAEventDispatch.UnregisterEvent("ConnectError", OnRegisterConnectError);
+        PRITALIAEventDispatch.RegisterEvent("OnConnect", OnRegisterConnect);
+        PRITALIAEventDispatch.RegisterEvent("ConnectError", OnRegisterConnectError);
         Network.Instance.开始连接();
+    }
+
+    /// <summary>
+    /// The password is sent as five rounds of GetMd5, as Title's registration sends it.
+    /// </summary>
+    void OnRegisterConnect(object ob)
+    {
+        textPrompt.text = "正在注册...";
+        消息_账号注册 msg = new 消息_账号注册();
+        msg.账号 = inputRegisterAccount.text;
+        msg.密码 = inputRegisterPassword.text;
+        for (int i = 0; i < 5; i++)
+        {
+            msg.密码 = Utils.GetMd5(msg.密码);
+        }
+        msg.电子邮件 = inputRegisterEmail.text;
+        msg.游戏大版本号 = ixlabex.Global.游戏大版本号;
+        msg.游戏中版本号 = ixlabex.Global.游戏中版本号;
+        msg.游戏小版本号 = ixlabex.Global.游戏小版本号;
+        Network.Instance.Client.SendMsg(MsgType.C2S_账号注册, msg);
+    }
+
+    void OnRegisterConnectError(object data)
+    {
+        textPrompt.gameObject.SetActive(false);
+        goRegisterButtons.SetActive(true);
+        MessageBox.ShowMessage("错误", "无法连接到服务器...", MessageBoxButtonChoice.Ok, null, null);
+    }
+
+    /// <summary>
+    /// Success fills the login form with the new account; any other code shows its message, gives
+    /// the register buttons back and closes the connection.
+    /// </summary>
+    public void 消息处理_账号注册结果(byte[] data)
+    {
+        MemoryStream stream = new MemoryStream(data);
+        int 结果 = Serializer.Deserialize<int>(stream);
+        if (结果 == (int)注册账号结果.成功)
+        {
+            goRegister.SetActive(false);
+            textPrompt.gameObject.SetActive(false);
+            goLogin.SetActive(true);
+            inputLoginAccount.text = inputRegisterAccount.text;
+            inputLoginPassword.text = inputRegisterPassword.text;
+            MessageBox.ShowMessage("提示", "账号注册成功！", MessageBoxButtonChoice.Ok, null, null);
+            return;
+        }
+        else if (结果 == (int)注册账号结果.账号长度错误)
+        {
+            MessageBox.ShowMessage("错误", "账号长度不正确！", MessageBoxButtonChoice.Ok, null, null);
+        }
+        else if (结果 == (int)注册账号结果.账号已被占用)
+        {
+            MessageBox.ShowMessage("错误", "账号已被占用！", MessageBoxButtonChoice.Ok, null, null);
+        }
+        else if (结果 == (int)注册账号结果.账号含有非法字符)
+        {
+            MessageBox.ShowMessage("错误", "账号含有非法字符！", MessageBoxButtonChoice.Ok, null, null);
+        }
+        else if (结果 == (int)注册账号结果.密码长度错误)
+        {
+            MessageBox.ShowMessage("错误", "密码长度不正确！", MessageBoxButtonChoice.Ok, null, null);
+        }
+        else if (结果 == (int)注册账号结果.版本错误)
+        {
+            MessageBox.ShowMessage("错误", "您的版本已过期，请更新后再试！", MessageBoxButtonChoice.Ok, null, null);
+        }
+        else if (结果 == (int)注册账号结果.邮件地址格式错误)
+        {
+            MessageBox.ShowMessage("错误", "邮件地址格式不正确！", MessageBoxButtonChoice.Ok, null, null);
+        }
+        else
+        {
+            MessageBox.ShowMessage("错误", "服务器异常，请联系客服！", MessageBoxButtonChoice.Ok, null, null);
+        }
+        goRegisterButtons.SetActive(true);
+        textPrompt.gameObject.SetActive(false);
+        Network.Instance.断开连接();
     }
 
     public void DoLogin()
@@ -323,6 +411,8 @@ public class GMLogin : MonoBehaviour {
         UnityEngine.PlayerPrefs.Save();
         textPrompt.text = "正在连接...";
         HideLogin();
+        PRITALIAEventDispatch.UnregisterEvent("OnConnect", OnRegisterConnect);
+        PRITALIAEventDispatch.UnregisterEvent("ConnectError", OnRegisterConnectError);
         PRITALIAEventDispatch.UnregisterEvent("OnConnect", OnLoginConnect);
         PRITALIAEventDispatch.UnregisterEvent("ConnectError", OnLoginConnectError);
         PRITALIAEventDispatch.RegisterEvent("OnConnect", OnLoginConnect);
@@ -357,9 +447,9 @@ public class GMLogin : MonoBehaviour {
 
     /// <summary>
     /// The reply body is a single protobuf int. On success the server pushes the player data (18)
-    /// unasked, as Title expects, so nothing is sent. 服务器人数已满 either retries
-    /// on another server or disconnects when all servers are full, and returns without ShowLogin so
-    /// the prompt stays up. Every other code shows a message and then the login UI.
+    /// unasked, as Title expects, so nothing is sent. 服务器人数已满 either retries on another server,
+    /// keeping the prompt up, or, when all servers are full, disconnects and shows the login UI again.
+    /// Every other code shows a message and then the login UI.
     /// </summary>
     public void 消息处理_账号登录结果(byte[] data)
     {
@@ -404,6 +494,7 @@ public class GMLogin : MonoBehaviour {
             {
                 Network.Instance.断开连接();
                 MessageBox.ShowMessage("提示", "所有服务器已满员，请稍后再试", MessageBoxButtonChoice.Ok, null, null);
+                ShowLogin();
             }
             else
             {

@@ -164,12 +164,12 @@ public class Player {
     }
 
     /// <summary>
-    /// 返回玩家当前分数对应的段位，返回0表示获取段位信息失败
+    /// 返回玩家当前分数对应的段位，返回0表示获取段位信息失败。传入分数时返回该分数对应的段位（排行榜中的其他玩家）
     /// </summary>
     /// <returns></returns>
-    public static int 获取玩家段位()
+    public static int 获取玩家段位(int? 分数 = null)
     {
-        if (Player.段位设置==null||Player.玩家数据==null)
+        if (Player.段位设置==null||(分数==null&&Player.玩家数据==null))
         {
             return 0;
         }
@@ -177,14 +177,14 @@ public class Player {
         {
             // The tiers are expected in ascending score order; a score below tier i's threshold
             // gives rank i+1. For example, thresholds 100, 200 and a score of 150 give 2.
-            if (Player.玩家数据.段位分数 < 段位设置[i].分数)
+            if ((分数 ?? Player.玩家数据.段位分数) < 段位设置[i].分数)
             {
                 return i + 1;
             }
         }
 
-        // A score at or above the last threshold also returns 0, the same as a failed lookup.
-        return 0;//获取段位信息失败
+        // A score at or above the last threshold is the top rank.
+        return 段位设置.Count;
     }
 
     //2.传入要获取玩家分数当前段位的上限

@@ -45,9 +45,8 @@ public class RankInfo:MonoBehaviour {
             RankIdText.text = rank.ToString();
         }
         NameText.text = tempRank.姓名;
-        // The tier, its bounds and its icon come from the local player rather than from tempRank.
-        // Only the name and score come from the entry.
-        var dw = Player.获取玩家段位();
+        // The tier, its bounds and its icon come from the entry's score (its 段位 field).
+        var dw = Player.获取玩家段位(tempRank.段位);
         var dw_score_max = Player.获取段位分数上限(dw);
         var dw_score_min = Player.获取段位分数上限(dw - 1);
         段位.text = dw + "";

@@ -404,7 +404,7 @@ public class Title : MonoBehaviour
 
                 Network.Instance.断开连接();
                 MessageBox.ShowMessage("提示", "所有服务器已满员，请稍后再试", MessageBoxButtonChoice.Ok);
-                
+                ShowLogin();
             } else {
                 Network.Instance.切换服务器(Network.serverIP.ToString());
                 Network.Instance.开始连接();

@@ -252,8 +252,11 @@ public class CollectionJobsTests
             var players = ClientKit.Server.Accounts.Values.Where(a => a.Data != null).Select(a => a.Data.名称).ToList();
             Assert.Equal(Math.Min(20, players.Count), rows.Length);
             Assert.Equal(name, rows[0].NameText.text);
-            Assert.Equal((1000000 - Player.获取段位分数上限(Player.获取玩家段位())).ToString(), rows[0].段位分.text);
-            Assert.All(rows, r => Assert.Contains(r.NameText.text, players));
+            // Each row's tier is its own player's; a score past the last threshold is the top tier.
+            Assert.Equal("10", rows[0].段位.text);
+            Assert.Equal((1000000 - 100000).ToString(), rows[0].段位分.text);
+            var scores = ClientKit.Server.Accounts.Values.Where(a => a.Data != null).ToDictionary(a => a.Data.名称, a => a.Data.段位分数);
+            Assert.All(rows, r => Assert.Equal(ClientKit.Server.Tier(scores[r.NameText.text]).ToString(), r.段位.text));
             if (rows.Length > 3) Assert.Equal("4", rows[3].RankIdText.text);
         }
     }

@@ -14,7 +14,7 @@ using Xunit;
 public class ToolsTests
 {
     [Fact]
-    public void The_GM_build_s_login_screen_signs_in_through_UC_and_takes_an_existing_player_to_GameMain()
+    public void The_GM_build_s_login_screen_registers_an_account_signs_in_through_UC_takes_an_existing_player_to_GameMain_and_offers_the_UC_login_again_on_return()
     {
         string account;
         using (var c = new ClientKit())
@@ -28,6 +28,17 @@ public class ToolsTests
             Environment.SetEnvironmentVariable("UC_SID", account);
             Program.Execute("wait 0.2");
             Assert.True(ClientKit.Find<GMLogin>().btnUcLogin.gameObject.activeInHierarchy);
+            string registered = "gm_" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            Program.Execute("call GMLogin ShowRegister");
+            Program.Execute("set GMLogin inputRegisterAccount " + registered);
+            Program.Execute("set GMLogin inputRegisterPassword secret1");
+            Program.Execute("set GMLogin inputRegisterPassword2 secret1");
+            Program.Execute("set GMLogin inputRegisterEmail gm@example.cn");
+            Program.Execute("call GMLogin DoRegister");
+            Assert.True(Until(() => ClientKit.Find<MessageBoxWin>() != null, 5), "no answer to the registration");
+            Assert.Equal("账号注册成功！", ClientKit.Find<MessageBoxWin>().message.text);
+            Program.Execute("call MessageBoxWin okBtn2");
+            Assert.Equal(registered, ClientKit.Find<GMLogin>().inputLoginAccount.text);
             Program.Execute("call GMLogin UcLogin");
             Assert.True(Until(() => Engine.LoadedScenes.Contains("Replay") && ClientKit.Find<GameMain>() != null, 10), "GMLogin did not reach GameMain");
             Program.Execute("wait 1");
@@ -37,6 +48,11 @@ public class ToolsTests
             // The player data came once: no second reply reached the lobby as an error.
             Assert.Null(ClientKit.Find<MessageBoxWin>());
             Assert.DoesNotContain(Engine.Log, l => l.StartsWith("[Exception]"));
+
+            // Back on the login screen with the SDK initialised, the UC login shows at once.
+            UnityEngine.SceneManagement.SceneManager.LoadScene("GMLogin");
+            Program.Execute("wait 0.2");
+            Assert.True(ClientKit.Find<GMLogin>().btnUcLogin.gameObject.activeInHierarchy);
         }
         finally { Stop(folder); }
     }

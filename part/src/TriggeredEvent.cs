@@ -1820,12 +1820,13 @@ using System.Linq;
                 }
             }
             if (影响格.Count == 0) yield break;            
+            int 候选数 = 影响格.Count - 自身;
             // For 全部 the count is left at the number of cells, so every cell is returned.
-            int 让随机数大于0 = this.计算随机次数(方式, st, 影响格.Count - 自身);
-            if (让随机数大于0 > 影响格.Count - 自身) { 让随机数大于0 = 影响格.Count - 自身; }
-            if (影响格.Count - 自身 == 让随机数大于0)
+            int 让随机数大于0 = this.计算随机次数(方式, st, 候选数);
+            if (让随机数大于0 > 候选数) { 让随机数大于0 = 候选数; }
+            if (候选数 == 让随机数大于0)
             {
-                for (int i = 0; i < 影响格.Count - 自身; ++i)
+                for (int i = 0; i < 候选数; ++i)
                 {
                     yield return 影响格[i];
                 }
@@ -1833,7 +1834,7 @@ using System.Linq;
             }
             List<Vect> g2 = new List<Vect>();
             foreach (var g in 影响格) { g2.Add(g); }
-            g2.RemoveRange(g2.Count - 自身, 自身);
+            g2.RemoveRange(候选数, 自身);
             // In random modes 影响格 is rebuilt to hold only the picked cells. For 全部 it keeps every
             // candidate.
             if (方式 != 范围使用方式.全部)
